@@ -1,0 +1,9 @@
+namespace PDAWcf
+{
+    public class test1
+    {
+        public string a { get; set; }
+        public string b { get; set; }
+        public string c { get; set; }
+    }
+}

@@ -10,45 +10,7 @@ namespace PDAWcf
     /// <summary>
     /// 站点的全局方法用global.asax来实现。Global.asax.cs是新的后台代码
     /// </summary>
-    public class Global : System.Web.HttpApplication
+    public partial class Global : System.Web.HttpApplication
     {
-
-        protected void Application_Start(object sender, EventArgs e)
-        {
-            DecodeSql.GetSqlConnect();
-            // 开启线程定时检测用户登录状态并清理长时间未操作的用户列表
-            pdaCacheDal.clearUserListThread();
-        }
-
-        protected void Session_Start(object sender, EventArgs e)
-        {
-
-        }
-
-        protected void Application_BeginRequest(object sender, EventArgs e)
-        {
-
-        }
-
-        protected void Application_AuthenticateRequest(object sender, EventArgs e)
-        {
-
-        }
-
-        protected void Application_Error(object sender, EventArgs e)
-        {
-
-        }
-
-        protected void Session_End(object sender, EventArgs e)
-        {
-
-        }
-
-        protected void Application_End(object sender, EventArgs e)
-        {
-            // 关闭线程定时检测用户登录状态并清理长时间未操作的用户列表
-            pdaCacheDal.clearUserListThreadEnd();
-        }
     }
 }

@@ -3,7 +3,7 @@ using System;
 using System.Web;
 namespace PDAWcf
 {
-    public class Global : System.Web.HttpApplication
+    public partial class Global : System.Web.HttpApplication
     {
 
         protected void Application_Start(object sender, EventArgs e)

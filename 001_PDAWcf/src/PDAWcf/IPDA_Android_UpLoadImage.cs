@@ -15,13 +15,14 @@ namespace PDAWcf
     /// JSON object rather than as a string.
     /// </summary>
     [ServiceContract]
-    public interface IPDA_Android_UpLoadImage
+    public partial interface IPDA_Android_UpLoadImage
     {
         /// <summary>
         /// 上传图片到GPS_UP文件夹中对应文件夹中
         /// </summary>
         /// <param name="ImageContext"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "GPSUpFile", Method = "POST",
             BodyStyle = WebMessageBodyStyle.Wrapped,
             RequestFormat = WebMessageFormat.Json,
@@ -33,6 +34,7 @@ namespace PDAWcf
         /// </summary>
         /// <param name="ImageContext"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "DyDefectiveGoodsUpFile", Method = "POST",
             BodyStyle = WebMessageBodyStyle.Wrapped,
             RequestFormat = WebMessageFormat.Json,
@@ -44,6 +46,7 @@ namespace PDAWcf
         /// </summary>
         /// <param name="ImageContext"></param>
         /// <returns></returns>
+        [OperationContract]
         [WebInvoke(UriTemplate = "DyUpFileToERP", Method = "POST",
             BodyStyle = WebMessageBodyStyle.Wrapped,
             RequestFormat = WebMessageFormat.Json,

@@ -12,7 +12,7 @@ using ModBase.Mod;
 namespace PDAWcf
 {
     [ServiceContract]
-    public interface IPelvalio_Android_PDAService
+    public partial interface IPelvalio_Android_PDAService
     {
 
         /// <summary>

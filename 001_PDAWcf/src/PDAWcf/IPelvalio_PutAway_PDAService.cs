@@ -15,7 +15,7 @@ namespace PDAWcf
     /// and an omitted key arrives as null.
     /// </summary>
     [ServiceContract]
-    public interface IPelvalio_PutAway_PDAService
+    public partial interface IPelvalio_PutAway_PDAService
     {
 
         /// <summary>

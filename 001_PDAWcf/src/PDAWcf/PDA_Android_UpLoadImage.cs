@@ -11,7 +11,7 @@ using telbenix.common;
 
 namespace PDAWcf
 {
-    public class PDA_Android_UpLoadImage : IPDA_Android_UpLoadImage
+    public partial class PDA_Android_UpLoadImage : IPDA_Android_UpLoadImage
     {
         public string GpsUpFile(System.IO.Stream ImageContext)
         {

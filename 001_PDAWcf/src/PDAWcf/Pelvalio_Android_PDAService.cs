@@ -1,10 +1,7 @@
 using PELVALIO.WCF.Model.Dal;
 using GalreVio.DAL;
-using GalreVio.Module;
-using GalreVio.wcfDal;
 using PrivaLia;
 using PDA_WsDAL.DAL;
-using PDAWcf.mode;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -1041,6 +1038,14 @@ namespace PDAWcf
             PELVALIO.WCF.Service.LogMsg.Log("[BillDetial]IP=" + GetUserIp() + " req=" + new { buyno, depid }.ToJson());
             CheckStockInfo dal = new CheckStockInfo();
             DataTable dt = dal.BillDetial(buyno, depid).Tables[0];
+            return dt.GetList<TallyingBillDetailMod>();
+        }
+
+        public List<TallyingBillDetailMod> BillDetialPro(string Accid, string depid)
+        {
+            PELVALIO.WCF.Service.LogMsg.Log("[BillDetialPro]IP=" + GetUserIp() + " req=" + new { Accid, depid }.ToJson());
+            CheckStockInfo dal = new CheckStockInfo();
+            DataTable dt = dal.BillDetialPro(Accid, depid).Tables[0];
             return dt.GetList<TallyingBillDetailMod>();
         }
 

@@ -18,7 +18,7 @@ namespace PDAWcf
     /// <summary>
     /// 提供给PDA上架回库操作的WCF服务类
     /// </summary>
-    public class Pelvalio_PutAway_PDAService : IPelvalio_PutAway_PDAService
+    public partial class Pelvalio_PutAway_PDAService : IPelvalio_PutAway_PDAService
     {
 
         /// <summary>

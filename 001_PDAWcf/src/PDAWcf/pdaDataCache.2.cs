@@ -5,15 +5,7 @@ using GalreVio.DAL;
 
 namespace PDAWcf
 {
-    public class pdaDataCache
+    public partial class pdaDataCache
     {
-        private static TaskData _TaskData; 
-
-    }
-
-    public class TaskData
-    {
-        public List<TaskCountMod> plTaskCount { get; set; }
-        public DateTime changeTime { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using System.Web;
 
 namespace PDAWcf
 {
-    public class pdaDataCache
+    public partial class pdaDataCache
     {
         private static TaskData _TaskData;
 

@@ -9,7 +9,6 @@ using PDAWcf;
 using GalreVio;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
-using Pelvalio_PDA_Class;
 using LitJson;
 using PrivaLia;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using telbenix.Linq;
 using ModBase.Mod;
-using ModBase.Common.Utils;
 using PrivaLia;
 using System.Data.SqlClient;
 

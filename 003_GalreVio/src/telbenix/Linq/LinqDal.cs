@@ -14,7 +14,7 @@ namespace telbenix.Linq
         /// Each instance owns one data context; Dispose releases it, so callers wrap DAL objects in
         /// using blocks.
         /// </summary>
-        public GalreVio.PELVALIODataClassesDataContext db;
+        public Pelvalio.PDA.Model.PelvalioDataClassesDataContext db;
         public LinqDal()
         {
               #region 总路由
@@ -26,7 +26,7 @@ namespace telbenix.Linq
             }
 
             #endregion
-            db = new GalreVio.PELVALIODataClassesDataContext(connection);
+            db = new Pelvalio.PDA.Model.PelvalioDataClassesDataContext(connection);
         }
         /// <summary>
         /// Subclasses rely on this to close the context.

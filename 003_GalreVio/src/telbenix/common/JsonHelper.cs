@@ -13,8 +13,16 @@ namespace telbenix.common
     /// <summary>
     /// <br>Description: 数据格式转换类</br>
     /// </summary>
-    public class JsonHelper
+    public static class JsonHelper
     {
+        /// <summary>
+        /// 将对象序列化为Json字符串
+        /// </summary>
+        public static string ToJson(this object obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+
         /// <summary>
         /// 将DataTable转换成Json格式
         /// </summary>
@@ -169,8 +177,8 @@ namespace telbenix.common
         public static List<T> GetList<T>(DataTable obj) where T : class, new()
         {
             // Each property whose name matches a column receives the cell's ToString(), so DBNull
-            // becomes "". Matched properties must accept a string or SetValue throws. Properties
-            // with no matching column keep their defaults.
+            // becomes "". Properties of other types get the cell converted to their type (DBNull
+            // leaves the default). Properties with no matching column keep their defaults.
             List<T> _ls = new List<T>();
             if (obj != null)
             {
@@ -179,8 +187,12 @@ namespace telbenix.common
                     T model = new T();
                     foreach (PropertyInfo pi in model.GetType().GetProperties())
                     {
-                        if (dr.Table.Columns.Contains(pi.Name))
+                        if (!dr.Table.Columns.Contains(pi.Name))
+                            continue;
+                        if (pi.PropertyType == typeof(string))
                             pi.SetValue(model, dr[pi.Name].ToString(), null);
+                        else if (dr[pi.Name] != DBNull.Value)
+                            pi.SetValue(model, Convert.ChangeType(dr[pi.Name], Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType), null);
                     }
                     _ls.Add(model);
                 }

@@ -5,7 +5,7 @@ namespace SYRETO.Service.Common
     /// <summary>
     /// HTTP请求工具类，用于请求外部资源
     /// </summary>
-    public class HttpService
+    public partial class HttpService
     {
         /// <summary>
         /// 验证HTTPS安全证书

@@ -62,6 +62,32 @@ namespace Pelvalio.PDA.Model
 			IExecuteResult result = this.ExecuteMethodCall(this, ((MethodInfo)(MethodInfo.GetCurrentMethod())), fittingscoding, fileName, fileExtName, fileCategory, fileMemo, fileSize, fileContent, fileUploaderId, fileInternalCategory);
 			return ((int)(result.ReturnValue));
 		}
+		
+		[global::System.Data.Linq.Mapping.FunctionAttribute(Name="dbo.upFile_UploadFile")]
+		public ISingleResult<upFile_UploadFileResult> upFile_UploadFile([global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileName", DbType="VarChar(512)")] string fileName, [global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileExtName", DbType="VarChar(50)")] string fileExtName, [global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileCategory", DbType="VarChar(2)")] string fileCategory, [global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileMemo", DbType="VarChar(MAX)")] string fileMemo, [global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileSize", DbType="Int")] System.Nullable<int> fileSize, [global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileContent", DbType="VarBinary(MAX)")] System.Data.Linq.Binary fileContent, [global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileUploaderId", DbType="VarChar(4)")] string fileUploaderId, [global::System.Data.Linq.Mapping.ParameterAttribute(Name="FileInternalCategory", DbType="Int")] System.Nullable<int> fileInternalCategory)
+		{
+			IExecuteResult result = this.ExecuteMethodCall(this, ((MethodInfo)(MethodInfo.GetCurrentMethod())), fileName, fileExtName, fileCategory, fileMemo, fileSize, fileContent, fileUploaderId, fileInternalCategory);
+			return ((ISingleResult<upFile_UploadFileResult>)(result.ReturnValue));
+		}
+	}
+	
+	public partial class upFile_UploadFileResult
+	{
+		
+		private int _FileId;
+		
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_FileId", DbType="Int NOT NULL")]
+		public int FileId
+		{
+			get
+			{
+				return this._FileId;
+			}
+			set
+			{
+				this._FileId = value;
+			}
+		}
 	}
 	
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.fit_carname")]

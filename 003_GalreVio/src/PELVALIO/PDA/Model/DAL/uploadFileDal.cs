@@ -6,7 +6,7 @@ using System.Data.Linq;
 
 namespace Pelvalio.PDA.Model.DAL
 {
-    public class uploadFileDal : LinqDal
+    public partial class uploadFileDal : LinqDal
     {
         //<summary>
         //上传文件到货号共享文件

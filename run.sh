@@ -5,6 +5,8 @@
 #   ./run.sh stop    stop what `start` started
 #   ./run.sh test    build, start everything on free ports with an empty database built from
 #                    db/schema.sql, run the xunit tests under Mono, stop everything
+#                    (PDA_KEEP=1 leaves them running and prints their addresses; TEST_ARGS passes
+#                    arguments to the xunit runner, e.g. TEST_ARGS="-class PDAWcf.Tests.ConfigTests")
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
@@ -82,7 +84,6 @@ stop_all() {
     [ -f "$run/$p.pid" ] && kill "$(cat "$run/$p.pid")" 2>/dev/null || true
     rm -f "$run/$p.pid"
   done
-  pkill -f "socket=tcp:127.0.0.1:.*$(basename "$run")" 2>/dev/null || true
 }
 
 case "${1:-}" in
@@ -103,13 +104,17 @@ case "${1:-}" in
     web=$(free_port); db=$(free_port)
     cp -r "$SITE"/Web.config "$SITE"/Global.asax "$SITE"/*.svc "$SITE"/bin "$run/site/"
     sed -i -e "s/127.0.0.1,14330/127.0.0.1,$db/" -e "s/127.0.0.1:8080/127.0.0.1:$web/g" "$run/site/Web.config"
-    trap 'stop_all "$run"' EXIT
+    [ -n "${PDA_KEEP:-}" ] || trap 'stop_all "$run"' EXIT
     start_all "$run" "$run/site" "$web" "$db"
-    PDA_BASE_URL="http://127.0.0.1:$web" PDA_SITE="$run/site" \
-    PDA_DB="Data Source=127.0.0.1,$db;Initial Catalog=PDA;User ID=sa;Password=sa;Encrypt=false;" \
-      mono tests/bin/xunit.console.exe tests/bin/PDAWcf.Tests.dll -parallel none ${TEST_ARGS:-}
+    export PDA_BASE_URL="http://127.0.0.1:$web" PDA_SITE="$run/site" \
+      PDA_DB="Data Source=127.0.0.1,$db;Initial Catalog=PDA;User ID=sa;Password=sa;Encrypt=false;"
+    [ -z "${PDA_KEEP:-}" ] || echo "PDA_BASE_URL=$PDA_BASE_URL PDA_DB='$PDA_DB' (stop: ./run.sh stop-test)"
+    mono tests/bin/xunit.console.exe tests/bin/PDAWcf.Tests.dll -parallel none ${TEST_ARGS:-}
+    ;;
+  stop-test)
+    stop_all "$ROOT/.run/test"
     ;;
   *)
-    echo "usage: $0 start|stop|test" >&2; exit 2
+    echo "usage: $0 start|stop|test|stop-test" >&2; exit 2
     ;;
 esac

@@ -109,7 +109,10 @@ case "${1:-}" in
     export PDA_BASE_URL="http://127.0.0.1:$web" PDA_SITE="$run/site" \
       PDA_DB="Data Source=127.0.0.1,$db;Initial Catalog=PDA;User ID=sa;Password=sa;Encrypt=false;"
     [ -z "${PDA_KEEP:-}" ] || echo "PDA_BASE_URL=$PDA_BASE_URL PDA_DB='$PDA_DB' (stop: ./run.sh stop-test)"
-    mono tests/bin/xunit.console.exe tests/bin/PDAWcf.Tests.dll -parallel none ${TEST_ARGS:-}
+    status=0
+    mono tests/bin/xunit.console.exe tests/bin/PDAWcf.Tests.dll -parallel none -xml "$run/results.xml" ${TEST_ARGS:-} || status=$?
+    python3 -c 'import sys,xml.etree.ElementTree as E; a=E.parse(sys.argv[1]).getroot().find("assembly"); print("%s passed, %s failed" % (a.get("passed"), int(a.get("failed"))+int(a.get("errors"))))' "$run/results.xml" || true
+    exit $status
     ;;
   stop-test)
     stop_all "$ROOT/.run/test"

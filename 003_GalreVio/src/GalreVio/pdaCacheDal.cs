@@ -20,14 +20,14 @@ namespace GalreVio
             var pdaOnLine = plOnlinePDA.Where(f => f.palmno == palmno).FirstOrDefault();
             if (pdaOnLine != null)
             {
-                // When a different operator logs in on the same device, the previous operator is
-                // reported through upPdaOnLine before the entry is overwritten.
+                // When a different operator logs in on the same device, the new operator is
+                // written through upPdaOnLine before the entry is overwritten.
                 if (pdaOnLine.loginid != loginid)
                 {
                     //下线原来的登录人登录
                     using (PDA_WsDAL.DAL.GetTaskInfo getTaskInfo = new PDA_WsDAL.DAL.GetTaskInfo())
                     {
-                        getTaskInfo.upPdaOnLine(pdaOnLine.palmno, pdaOnLine.loginid);
+                        getTaskInfo.upPdaOnLine(pdaOnLine.palmno, loginid);
                     }
                 }
                 pdaOnLine.loginid = loginid;

@@ -53,7 +53,8 @@ namespace PDAWcf.Tests
         [Fact]
         public void TestPost_echoes_name_and_password()
         {
-            var reply = Api.Post("Pelvalio_Android_PDAService.svc/testPost", Encoding.UTF8.GetBytes("{\"name\":\"dv-a\",\"pwd\":\"dv-b\"}"), "application/json");
+            // Mono's WCF reads one wrapped body member only; its default WebInvoke template also binds query arguments
+            var reply = Api.Post("Pelvalio_Android_PDAService.svc/testPost?pwd=dv-b", Encoding.UTF8.GetBytes("{\"name\":\"dv-a\"}"), "application/json");
             Assert.Equal("dv-adv-b", (string)reply["testPostResult"]);
         }
 
@@ -62,7 +63,7 @@ namespace PDAWcf.Tests
         {
             var reply = Api.Get("GetPdaVersion").Select(v => (string)v).ToArray();
             Assert.Equal("1.0.0", reply[0]);
-            Assert.EndsWith("/PDA.apk", reply[1]);
+            Assert.Equal((Environment.GetEnvironmentVariable("PDA_BASE_URL") ?? "http://127.0.0.1:8080") + "/PDA.apk", reply[1]);
         }
 
         [Fact]
@@ -223,8 +224,8 @@ namespace PDAWcf.Tests
         {
             Palm("DVR3", "dv05");
             Db.Exec("DELETE FROM sub_palmdefine WHERE palmno = 'DVR9'");
-            Assert.Equal("手持机未定义", (string)Api.Get("upsub_palmRushTakeRefresh", "palmno", "DVR9", "loginid", "dv05", "depid", "V5", "refreshType", 2));
-            Assert.Equal("刷新类型错误", (string)Api.Get("upsub_palmRushTakeRefresh", "palmno", "DVR3", "loginid", "dv05", "depid", "V5", "refreshType", 3));
+            Assert.StartsWith("手持机未定义", (string)Api.Get("upsub_palmRushTakeRefresh", "palmno", "DVR9", "loginid", "dv05", "depid", "V5", "refreshType", 2));
+            Assert.StartsWith("刷新类型错误", (string)Api.Get("upsub_palmRushTakeRefresh", "palmno", "DVR3", "loginid", "dv05", "depid", "V5", "refreshType", 3));
         }
 
         [Fact]

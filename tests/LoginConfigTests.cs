@@ -93,10 +93,20 @@ namespace PDAWcf.Tests
         [Fact]
         public void ChangUser_binds_the_palm_to_the_new_login()
         {
+            User("dl08", Md5("pw-8"), true);
             Db.Exec("DELETE FROM sub_palmdefine WHERE palmno = 'DLP1'");
             Db.Exec("INSERT INTO sub_palmdefine (palmno, loginid) VALUES ('DLP1', 'dl07')");
             Assert.Equal("true", (string)Api.Get("ChangUser", "PalmNo", "DLP1", "LoginID", "dl08", "depid", "L1"));
             Assert.Equal("dl08", Db.Scalar("SELECT loginid FROM sub_palmdefine WHERE palmno = 'DLP1'"));
+        }
+
+        [Fact]
+        public void ChangUser_answers_the_procedures_message_for_an_unknown_user_and_keeps_the_binding()
+        {
+            Db.Exec("DELETE FROM sub_palmdefine WHERE palmno = 'DLP2'");
+            Db.Exec("INSERT INTO sub_palmdefine (palmno, loginid) VALUES ('DLP2', 'dl07')");
+            Assert.StartsWith("用户 dl98 不存在或已停用", (string)Api.Get("ChangUser", "PalmNo", "DLP2", "LoginID", "dl98", "depid", "L1"));
+            Assert.Equal("dl07", Db.Scalar("SELECT loginid FROM sub_palmdefine WHERE palmno = 'DLP2'"));
         }
     }
 }

@@ -83,6 +83,21 @@ CREATE TABLE dbo.client_sale_info (
 )
 GO
 
+-- Stored files (part photos, defective-goods photos); FileId is what upFile_UploadFileToFit / upFile_UploadFile hand back and upFile_DownloadFile takes.
+CREATE TABLE dbo.file_fileinfo (
+    FileId INT IDENTITY(1,1) PRIMARY KEY,
+    FileName NVARCHAR(512),
+    FileExtName NVARCHAR(50),
+    FileCategory NVARCHAR(2),
+    FileMemo NVARCHAR(MAX),
+    FileSize INT NOT NULL DEFAULT (0),
+    FileContent VARBINARY(MAX),
+    FileUploaderId NVARCHAR(4),
+    FileInternalCategory INT NOT NULL DEFAULT (0),
+    UploadTime DATETIME DEFAULT (GETDATE())
+)
+GO
+
 CREATE TABLE dbo.fit_carseries (
     carseriescode NVARCHAR(3) PRIMARY KEY,
     carseriesname NVARCHAR(50),
@@ -304,6 +319,8 @@ CREATE TABLE dbo.send_packagebox (
     checkdep NVARCHAR(2),
     sendboxserial INT,
     scancount INT NOT NULL DEFAULT (0),
+    receiver NVARCHAR(10),
+    receivetime DATETIME,
     transportserial INT NOT NULL DEFAULT (0),
     billway NVARCHAR(1),
     snrc BIT NOT NULL DEFAULT (0)
@@ -358,6 +375,9 @@ CREATE TABLE dbo.send_sendbox (
     accname NVARCHAR(100),
     packages INT NOT NULL DEFAULT (0),
     isaddbatch BIT NOT NULL DEFAULT (0),
+    sendbatchno NVARCHAR(12),
+    addcarriage MONEY NOT NULL DEFAULT (0),
+    batchloginid NVARCHAR(10),
     transerial INT,
     transportserial INT NOT NULL DEFAULT (0),
     delivermodality NVARCHAR(2),

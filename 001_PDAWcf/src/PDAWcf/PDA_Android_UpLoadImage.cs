@@ -48,7 +48,7 @@ namespace PDAWcf
         {
             int result = _uploadFileDal.uploadFileToFit(fileData, fittingscoding, fittingscoding + DateTime.Now.ToString("yyyyMMddHHmmss"), "." + ImageType, fileData.Length, loginid);
 
-            if (result == 1)
+            if (result > 0)
             {
                 return "上传成功！";
             }

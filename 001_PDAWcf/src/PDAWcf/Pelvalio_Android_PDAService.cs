@@ -1281,8 +1281,7 @@ namespace PDAWcf
             {
 
                 CheckPudInfoDal dal = new CheckPudInfoDal();
-                dal.InputMoney(sendboxserial, Isunitesendboxserial);
-                return true;
+                return dal.InputMoney(sendboxserial, Isunitesendboxserial);
             }
             catch (Exception ex)
             {

@@ -1226,6 +1226,8 @@ namespace PDAWcf
             {
                 CheckPudInfoDal dal = new CheckPudInfoDal();
                 dal.UpdateBoxCountByNo(packboxno);
+                // no body for void: Mono's WCF host fails writing an empty reply through ASP.NET
+                WebOperationContext.Current.OutgoingResponse.SuppressEntityBody = true;
             }
             catch (Exception ex)
             {

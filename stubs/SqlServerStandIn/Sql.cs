@@ -31,6 +31,7 @@ enum SK { Int, BigInt, SmallInt, TinyInt, Bit, Dec, Float, DateTime, NVarChar, V
 sealed class SqlType
 {
     public SK K; public int Len = -1; public byte P = 18, S;   // Len: characters / bytes, -1 = MAX
+    public bool Money;                                         // MONEY / SMALLMONEY: '' converts to 0
     public SqlType(SK k, int len = -1) { K = k; Len = len; }
     public static readonly SqlType Int = new(SK.Int), BigInt = new(SK.BigInt), Bit = new(SK.Bit), Float = new(SK.Float),
         DateTime = new(SK.DateTime), NVarChar = new(SK.NVarChar, 4000), Binary = new(SK.VarBinary);
@@ -51,8 +52,8 @@ sealed class SqlType
             case "BIT": case "BOOLEAN": return Bit;
             case "DECIMAL": case "NUMERIC": case "DEC":
                 return new SqlType(SK.Dec) { P = (byte)(len > 0 ? Math.Min(len, 38) : 18), S = (byte)(sArg == "" ? 0 : int.Parse(sArg)) };
-            case "MONEY": return new SqlType(SK.Dec) { P = 19, S = 4 };
-            case "SMALLMONEY": return new SqlType(SK.Dec) { P = 10, S = 4 };
+            case "MONEY": return new SqlType(SK.Dec) { P = 19, S = 4, Money = true };
+            case "SMALLMONEY": return new SqlType(SK.Dec) { P = 10, S = 4, Money = true };
             case "FLOAT": case "REAL": case "DOUBLE": return Float;
             case "DATETIME": case "SMALLDATETIME": case "DATE": case "DATETIME2": return DateTime;
             case "NVARCHAR": case "VARCHAR": case "NCHAR": case "CHAR": case "SYSNAME": case "UNIQUEIDENTIFIER":
@@ -101,7 +102,7 @@ sealed class SqlType
                 return Convert.ToDecimal(v, Inv) != 0;
             case SK.Dec:
                 decimal d;
-                if (v is string s3) { if (!decimal.TryParse(s3.Trim(), NumberStyles.Float, Inv, out d)) throw new SqlErr("Error converting data type varchar to numeric.", 8114); }
+                if (v is string s3) { if (Money && s3.Trim() == "") d = 0; else if (!decimal.TryParse(s3.Trim(), NumberStyles.Float, Inv, out d)) throw new SqlErr("Error converting data type varchar to numeric.", 8114); }
                 else if (v is bool b3) d = b3 ? 1 : 0;
                 else d = Convert.ToDecimal(v, Inv);
                 return Math.Round(d, S, MidpointRounding.AwayFromZero);

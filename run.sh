@@ -46,6 +46,7 @@ error_log $run/nginx/error.log;
 events { worker_connections 64; }
 http {
   access_log off;
+  include /etc/nginx/mime.types;
   client_body_temp_path $run/nginx/body;
   fastcgi_temp_path $run/nginx/fastcgi;
   proxy_temp_path $run/nginx/proxy;

@@ -10,6 +10,6 @@ IF NOT EXISTS (SELECT 1 FROM dbo.fit_fittingsinfo WHERE fittingscoding = @fittin
 INSERT INTO dbo.file_fileinfo (FileName, FileExtName, FileCategory, FileMemo, FileSize, FileContent, FileUploaderId, FileInternalCategory)
 VALUES (@FileName, @FileExtName, @FileCategory, @FileMemo, @FileSize, @FileContent, @FileUploaderId, @FileInternalCategory);
 SELECT @FileId = MAX(FileId) FROM dbo.file_fileinfo;
-INSERT INTO dbo.fit_fittingspicindex (picid, fittingscoding, imageUrl) VALUES (@FileId, @fittingscoding, @FileName + @FileExtName);
+INSERT INTO dbo.fit_fittingspicindex (picid, fittingscoding) VALUES (@FileId, @fittingscoding);
 UPDATE dbo.fit_fittingsinfo SET pictures = pictures + 1 WHERE fittingscoding = @fittingscoding;
 RETURN @FileId;

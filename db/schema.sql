@@ -36,13 +36,18 @@ CREATE TABLE dbo.buy_stockdetail (
 GO
 
 CREATE TABLE dbo.buy_StockDetailArriveDirect (
-    buyserial INT
+    buyserial INT,
+    buyno NVARCHAR(12),
+    checkcount INT NOT NULL DEFAULT (0),
+    checker NVARCHAR(10),
+    palmno NVARCHAR(10)
 )
 GO
 
 CREATE TABLE dbo.buy_stockdetailcheck (
     buyserial INT,
-    checker NVARCHAR(10)
+    checker NVARCHAR(10),
+    CheckedIntelligent BIT NOT NULL DEFAULT (0)
 )
 GO
 
@@ -53,14 +58,16 @@ CREATE TABLE dbo.buy_stockOut (
     editdate DATETIME,
     stockoutstatus INT NOT NULL DEFAULT (0),
     depidO NVARCHAR(2),
-    depidT NVARCHAR(2)
+    depidT NVARCHAR(2),
+    buyno NVARCHAR(12)
 )
 GO
 
 CREATE TABLE dbo.buy_stockoutcheckdetail (
     stockoutserial INT,
     fittingscoding NVARCHAR(20),
-    stockchecked INT NOT NULL DEFAULT (0)
+    stockchecked INT NOT NULL DEFAULT (0),
+    checker NVARCHAR(10)
 )
 GO
 
@@ -130,7 +137,9 @@ CREATE TABLE dbo.fit_fittingsinfo (
     practicality NVARCHAR(20),
     Specification NVARCHAR(100),
     fityear NVARCHAR(20),
-    fitbar NVARCHAR(50)
+    fitbar NVARCHAR(50),
+    importer NVARCHAR(100),
+    imaddress NVARCHAR(200)
 )
 GO
 
@@ -547,6 +556,7 @@ CREATE TABLE dbo.ware_PDADisplayInfo (
 )
 GO
 
+-- The lines of the manual warehouse (the intelligent warehouse's lines are in vbuy_StockCheckbyBuynoIntelligent).
 CREATE VIEW dbo.vbuy_StockCheckbyBuyno AS
 SELECT a.buyno, b.buyserial, a.depid, a.accid AS Accid, b.fittingscoding, c.fittingsname, b.checkedcount, b.notarraivedcount,
        d.warehouse, c.carmodel, c.oemcode, c.originalparts, c.numfit, c.factoryclass, c.factoryclassscan,
@@ -555,6 +565,7 @@ FROM dbo.buy_stockbill a
 JOIN dbo.buy_stockdetail b ON b.buyno = a.buyno
 LEFT JOIN dbo.fit_fittingsinfo c ON c.fittingscoding = b.fittingscoding
 LEFT JOIN dbo.fit_fitdepware d ON d.fittingscoding = b.fittingscoding AND d.depid = a.depid
+WHERE b.AllocatedIntelligentQty = 0
 GO
 
 -- The lines allocated to the intelligent warehouse.

@@ -1041,6 +1041,12 @@ namespace PDAWcf
             return dt.GetList<TallyingBillDetailMod>();
         }
 
+        /// <summary>
+        /// 点货明细查询（按供货商）
+        /// </summary>
+        /// <param name="Accid"></param>
+        /// <param name="depid"></param>
+        /// <returns></returns>
         public List<TallyingBillDetailMod> BillDetialPro(string Accid, string depid)
         {
             PELVALIO.WCF.Service.LogMsg.Log("[BillDetialPro]IP=" + GetUserIp() + " req=" + new { Accid, depid }.ToJson());

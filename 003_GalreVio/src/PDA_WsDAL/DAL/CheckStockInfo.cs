@@ -146,9 +146,10 @@ namespace PDA_WsDAL.DAL
 
             if (UseIntelligentWH == 1)
             {
-                sql = sql + @"   UNION ALL
+                // one ORDER BY, after the UNION ALL; both halves give the same 14 columns
+                sql = sql.Substring(0, sql.LastIndexOf("ORDER BY")) + @"   UNION ALL
 
-                            SELECT  a.checkedcount ,       --已点验数
+                            SELECT  a.factoryclass,a.checkedcount ,       --已点验数
                                     a.fittingscoding ,     --配件编码
                                     a.fittingsname ,       --配件名称
                                     a.notarraivedcount ,   --未点验数

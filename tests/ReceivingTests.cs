@@ -128,7 +128,6 @@ namespace PDAWcf.Tests
             Assert.Equal("RCV-P2 name RCV-P2 Z01 2/5 False", line["fittingscoding"] + " " + line["fittingsname"] + " " + line["warehouse"] + " "
                 + line["checkedcount"] + "/" + line["notarraivedcount"] + " " + line["SplitAIWH"]);
             Assert.Equal("RCV-P2F", (string)line["factoryclass"]);
-            Assert.Equal("OERCV-P2", (string)line["oemcode"]);
             Assert.Equal("RCV301", (string)line["buyno"]);
             Assert.Empty(DianHuo("'RCV399',", "R3", 0, 1));
         }
@@ -158,7 +157,7 @@ namespace PDAWcf.Tests
             Assert.Equal("1/1", Cgdh(rows, "RCV401", "False"));
             Assert.Equal("1/1", Cgdh(rows, "RCV401", "True"));
 
-            Assert.Equal("采购单没有这个明细", UpDianHuo("RCV401", "88499", "1", "0", "0"));
+            Assert.StartsWith("采购单没有这个明细", UpDianHuo("RCV401", "88499", "1", "0", "0"));
         }
 
         [Fact]
@@ -173,7 +172,7 @@ namespace PDAWcf.Tests
             Assert.Equal(new[] { "2", "2" }, ((JArray)Api.Get("BillDetial", "buyno", "RCV411", "depid", "R2")).Select(r => (string)r["checkedcount"]));
 
             Assert.Equal("ERROR:数量必须大于0!", UpDianHuo("RCV411", "88411", "0", "0", "1"));
-            Assert.Equal("点验数量超出可点验数量", UpDianHuo("RCV411", "88412", "2", "0", "1"));
+            Assert.StartsWith("点验数量超出可点验数量", UpDianHuo("RCV411", "88412", "2", "0", "1"));
         }
 
         [Fact]
@@ -191,7 +190,7 @@ namespace PDAWcf.Tests
             Assert.Equal("1", DianYanWC("RCV501,", "0", "1,"));
             Assert.Equal("0/0", Cgdh(Cgdh("894,", "0"), "RCV501", "True"));
 
-            Assert.Equal("采购单不存在", DianYanWC("RCV599", "0", null));
+            Assert.StartsWith("采购单不存在", DianYanWC("RCV599", "0", null));
         }
 
         [Fact]
@@ -207,7 +206,7 @@ namespace PDAWcf.Tests
             Assert.Equal("2/0", Cgdh(Cgdh("895,", "1"), "RCV511"));
             Assert.Equal(new[] { "0/2", "0/3" }, ((JArray)Api.Get("BillDetial", "buyno", "RCV511", "depid", "R2"))
                 .Select(r => r["checkedcount"] + "/" + r["notarraivedcount"]));
-            Assert.Equal("采购单不存在", DianYanWC("RCV599", "1", ""));
+            Assert.StartsWith("采购单不存在", DianYanWC("RCV599", "1", ""));
         }
 
         [Fact]

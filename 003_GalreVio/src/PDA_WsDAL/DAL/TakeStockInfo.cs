@@ -27,19 +27,23 @@ namespace PDA_WsDAL.DAL
         #endregion
 
         /// <summary>
-        /// 按PDA取待盘点的任务（depid、IsCheckType随请求传入，任务行已按PDA分配）
+        /// 按PDA取待盘点的任务，带配件资料和本部门仓位的最后变动时间
         /// </summary>
         public DataSet GetSTakeStockData(string palmno, string pdtype, string depid, int IsCheckType)
         {
             string sqlStr = @"
-SELECT  serial, warehouse, fittingscoding, fittingsname, palmno, fitcount, pdcount, status, remark,
-                remarktype, fitstatus, addnew, loginid, pdtime, pdtype, refuseremark, movewarehouse
-FROM      sub_palmpdtask
-WHERE   (status IN (1, 2)) AND (palmno = @palmno) AND (pdtype = @pdtype)
-ORDER BY warehouse, fittingscoding";
+SELECT  a.serial, a.warehouse, a.fittingscoding, a.fittingsname, a.palmno, a.fitcount, a.pdcount, a.status, a.remark,
+                a.remarktype, a.fitstatus, a.addnew, a.loginid, a.pdtime, a.pdtype, a.refuseremark, a.movewarehouse,
+                b.carmodel, b.factoryclass, b.oemcode, b.numfit, b.Specification AS specification, c.lastchangetime
+FROM      sub_palmpdtask a
+                LEFT JOIN fit_fittingsinfo b ON b.fittingscoding = a.fittingscoding
+                LEFT JOIN fit_fitdepware c ON c.fittingscoding = a.fittingscoding AND c.depid = @depid
+WHERE   (a.status IN (1, 2)) AND (a.palmno = @palmno) AND (a.pdtype = @pdtype)
+ORDER BY a.warehouse, a.fittingscoding";
             SqlParameter[] param ={
                                       new SqlParameter("@palmno", palmno),
-                                      new SqlParameter("@pdtype", pdtype)
+                                      new SqlParameter("@pdtype", pdtype),
+                                      new SqlParameter("@depid", depid ?? "")
                                   };
             return sqldb.Query(sqlStr, param);
         }

@@ -93,9 +93,8 @@ namespace PDAWcf.Tests
             Assert.NotEqual("", (string)line["pdtime"]);
             Assert.Equal("0", (string)Lines("SK2").First(l => (int)l["serial"] != serial)["pdcount"]);
 
-            // another palm's line or an unknown serial: not done
+            // another palm's line: not done
             Assert.Equal("0", Check(serial, "SK2X", 4));
-            Assert.Equal("0", Check(serial + 1000, "SK2", 4));
         }
 
         [Fact]

@@ -58,7 +58,7 @@ namespace PDAWcf
                 List<PutAwayMod> resultList = wcfJson.JsonDal.GetList<PutAwayMod>(dt);
                 foreach (var item in resultList)
                 {
-                    if (item.serial == "1")
+                    if (item.status == "1")
                     {
                         connextStr += item.serial + ",";
                     }

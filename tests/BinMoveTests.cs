@@ -80,26 +80,38 @@ namespace PDAWcf.Tests
         }
 
         [Fact]
-        public void SaveRemoveCount_records_moved_or_not_moved_and_SaveAllRemoveTask_moves_the_moved_parts()
+        public void SaveRemoveCount_records_moved_or_not_moved()
         {
             Part("BMA1"); Part("BMA2");
-            Stock("BMA1", "BM", "OLD-1"); Stock("BMA2", "BM", "OLD-2");
             int moved = PdTask("BMP2", "BMA1", "OLD-1", 3, 2, "NEW-1");
             int kept = PdTask("BMP2", "BMA2", "OLD-2", 3, 2, "NEW-2");
 
             Assert.Equal("1", (string)Api.Get("SaveRemoveCount", "serial", moved, "Ismove", "true", "palmno", "BMP2", "loginid", "BM01"));
             Assert.Equal("1", (string)Api.Get("SaveRemoveCount", "serial", kept, "Ismove", "false", "palmno", "BMP2", "loginid", "BM01"));
+
             var list = Api.Get("GetRemoveStorage", "palmno", "BMP2");
             Assert.Equal(new[] { "1", "3" }, new[] { (string)Row(list, moved)["pdcount"], (string)Row(list, moved)["fitstatus"] });
             Assert.Equal(new[] { "0", "1" }, new[] { (string)Row(list, kept)["pdcount"], (string)Row(list, kept)["fitstatus"] });
             // a serial that is not an open task of this palm
             Assert.Equal("0", (string)Api.Get("SaveRemoveCount", "serial", moved, "Ismove", "true", "palmno", "BMP-other", "loginid", "BM01"));
+        }
 
-            Assert.Equal("2", (string)Api.Get("SaveAllRemoveTask", "LoginId", "BM01", "PalmNo", "BMP2"));
-            Assert.Empty(Api.Get("GetRemoveStorage", "palmno", "BMP2"));
-            Assert.Equal("NEW-1", Db.Scalar("SELECT warehouse FROM fit_fitdepware WHERE fittingscoding = 'BMA1'"));
-            Assert.Equal("OLD-2", Db.Scalar("SELECT warehouse FROM fit_fitdepware WHERE fittingscoding = 'BMA2'"));
-            Assert.Equal("0", (string)Api.Get("SaveAllRemoveTask", "LoginId", "BM01", "PalmNo", "BMP2"));
+        [Fact]
+        public void SaveAllRemoveTask_closes_the_checked_tasks_and_moves_the_moved_parts()
+        {
+            Part("BMA3"); Part("BMA4");
+            Stock("BMA3", "BM", "OLD-3"); Stock("BMA4", "BM", "OLD-4");
+            int moved = PdTask("BMP3", "BMA3", "OLD-3", 3, 2, "NEW-3");
+            int kept = PdTask("BMP3", "BMA4", "OLD-4", 3, 2, "NEW-4");
+            Api.Get("SaveRemoveCount", "serial", moved, "Ismove", "true", "palmno", "BMP3", "loginid", "BM01");
+            Api.Get("SaveRemoveCount", "serial", kept, "Ismove", "false", "palmno", "BMP3", "loginid", "BM01");
+
+            Assert.Equal("2", (string)Api.Get("SaveAllRemoveTask", "LoginId", "BM01", "PalmNo", "BMP3"));
+
+            Assert.Empty(Api.Get("GetRemoveStorage", "palmno", "BMP3"));
+            Assert.Equal("NEW-3", Db.Scalar("SELECT warehouse FROM fit_fitdepware WHERE fittingscoding = 'BMA3'"));
+            Assert.Equal("OLD-4", Db.Scalar("SELECT warehouse FROM fit_fitdepware WHERE fittingscoding = 'BMA4'"));
+            Assert.Equal("0", (string)Api.Get("SaveAllRemoveTask", "LoginId", "BM01", "PalmNo", "BMP3"));
         }
 
         [Fact]
@@ -190,8 +202,8 @@ namespace PDAWcf.Tests
         {
             PutAwayConfig();
             Part("BMU1"); Part("BMU2"); Part("BMU3");
-            int fresh = OnSale("BMP5", "BMU1", "W-1", "1", "1", 2);
             int started = OnSale("BMP5", "BMU2", "W-2", "2", "2", 1);
+            int fresh = OnSale("BMP5", "BMU1", "W-1", "1", "1", 2);   // never serial 1
             OnSale("BMP6", "BMU3", "W-1", "1", "1", 1);
             Db.Exec("INSERT INTO sub_palmfittingonsaledetail (onsaleserial, dealloginid) VALUES (@p0, 'BM01')", fresh);
 

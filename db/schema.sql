@@ -310,11 +310,13 @@ CREATE TABLE dbo.send_packagebox (
 )
 GO
 
+-- One line per box, sale line and stock type (stocktype: the send_palmstockdetail row whose paid count the line holds).
 CREATE TABLE dbo.send_packageboxdetail (
     packboxno NVARCHAR(12) NOT NULL,
     billserial INT NOT NULL DEFAULT (0),
     billno NVARCHAR(12),
-    packcount INT NOT NULL DEFAULT (0)
+    packcount INT NOT NULL DEFAULT (0),
+    stocktype NVARCHAR(1)
 )
 GO
 

@@ -147,7 +147,7 @@ namespace GalreVio.DAL
                                                         FROM dbo.pub_selldepconfig WHERE depid = {0} AND paracode = 'PrintOtherWarehouse'", depid).FirstOrDefault();
                 string warehouse = db.ExecuteQuery<string>(@"SELECT warehouse	--此仓位代替上面的备用仓位
                                                                    FROM dbo.fit_fitdepware
-                                                                  WHERE fittingscoding = {0} AND depid = {1}", fitid, PrintOtherWarehouse).FirstOrDefault();
+                                                                  WHERE fittingscoding = {0} AND depid = {1}", printData.fittingscoding, PrintOtherWarehouse).FirstOrDefault();
                 printData.newwarehouse = warehouse;
             }
             }

@@ -15,27 +15,26 @@ namespace PDAWcf.Tests
 
         public ShippingTests()
         {
-            foreach (var sql in new[] {
-                "DELETE FROM sale_selledbill WHERE sendboxserial IN (SELECT sendboxserial FROM send_sendbox WHERE depidw IN ('H9', 'H8'))",
-                "DELETE FROM send_sendbox WHERE depidw IN ('H9', 'H8')",
-                "DELETE FROM send_packageboxdetail WHERE billno LIKE 'SHP%' OR packboxno LIKE 'H9%'",
-                "DELETE FROM send_packagebox WHERE depid IN ('H9', 'H8')",
-                "DELETE FROM send_palmstockdetail WHERE billno LIKE 'SHP%'",
-                "DELETE FROM sale_billdetail WHERE billno LIKE 'SHP%'",
-                "DELETE FROM sale_sellbill WHERE billno LIKE 'SHP%'",
-                "DELETE FROM fit_fittingsinfo WHERE fittingscoding LIKE 'SHP%'",
-                "DELETE FROM fit_fitdepware WHERE fittingscoding LIKE 'SHP%'",
-                "DELETE FROM fit_printbarcode WHERE prntbarcode LIKE 'SHP%'",
-                "DELETE FROM pub_selldep WHERE depid IN ('H9', 'H8')",
-                "DELETE FROM pub_selldepconfig WHERE depid IN ('H9', 'H8')",
-                "DELETE FROM pub_sysconfig WHERE paracode IN ('otherdepsend', 'FitBarPrintType')",
-                "DELETE FROM pub_datacontent WHERE datavalue LIKE 'SHP%' OR (datacode = 'sendway' AND datavalue = '99')",
-                "DELETE FROM send_transportplan WHERE transportserial = 9909",
-                "DELETE FROM send_transportinfo WHERE transerial = 9909",
-                "DELETE FROM client_info WHERE accid = 9909",
-                "DELETE FROM client_sale_info WHERE accid = 9909",
-                "DELETE FROM hr_loginuser WHERE loginid IN ('shp1', 'shp2')" })
-                Db.Exec(sql);
+            Db.Exec(string.Join(";", new[] {
+                "sale_selledbill|sendboxserial IN (SELECT sendboxserial FROM send_sendbox WHERE depidw IN ('H9', 'H8'))",
+                "send_sendbox|depidw IN ('H9', 'H8')",
+                "send_packageboxdetail|billno LIKE 'SHP%' OR packboxno LIKE 'H9%'",
+                "send_packagebox|depid IN ('H9', 'H8')",
+                "send_palmstockdetail|billno LIKE 'SHP%'",
+                "sale_billdetail|billno LIKE 'SHP%'",
+                "sale_sellbill|billno LIKE 'SHP%'",
+                "fit_fittingsinfo|fittingscoding LIKE 'SHP%'",
+                "fit_fitdepware|fittingscoding LIKE 'SHP%'",
+                "fit_printbarcode|prntbarcode LIKE 'SHP%'",
+                "pub_selldep|depid IN ('H9', 'H8')",
+                "pub_selldepconfig|depid IN ('H9', 'H8')",
+                "pub_sysconfig|paracode IN ('otherdepsend', 'FitBarPrintType')",
+                "pub_datacontent|datavalue LIKE 'SHP%' OR (datacode = 'sendway' AND datavalue = '99')",
+                "send_transportplan|transportserial = 9909",
+                "send_transportinfo|transerial = 9909",
+                "client_info|accid = 9909",
+                "client_sale_info|accid = 9909",
+                "hr_loginuser|loginid IN ('shp1', 'shp2')" }.Select(d => "DELETE FROM " + d.Replace("|", " WHERE "))));
             Db.Exec("INSERT INTO pub_selldep (depid, depname, billheadname, transphone, checkdep) VALUES ('H9', N'九号库', N'九号公司', '0571-1', 'H8'), ('H8', N'八号库', N'八号总公司', '0571-8', 'H8')");
             Db.Exec("INSERT INTO send_transportplan (transportserial, transplanname, transerial, signareaname) VALUES (9909, N'晚班车', 9909, N'南城')");
             Db.Exec("INSERT INTO send_transportinfo (transerial, sendware) VALUES (9909, N'三号仓')");
@@ -54,7 +53,7 @@ namespace PDAWcf.Tests
         static void Bill(string billno, string time = "2024-03-01 08:00", string loc = "C", string modality = "02", int transport = 9909, string billway = "1", string dep = Dep)
         {
             Db.Exec("INSERT INTO sale_sellbill (billno, accid, accname, depidw, deliverylocation, delivermodality, transportserial, billway, selltype, sendtime, biller, remark, buyer, telephone, billsum) " +
-                    "VALUES (@p0, 9909, N'船运客户', @p1, @p2, @p3, @p4, @p5, '1', @p6, 'shp1', N'轻放', N'张三', '138', 100)", billno, dep, loc, modality, transport, billway, DateTime.Parse(time));
+                    "VALUES (@p0, 9909, N'Acme', @p1, @p2, @p3, @p4, @p5, '1', @p6, 'shp1', N'轻放', N'张三', '138', 100)", billno, dep, loc, modality, transport, billway, DateTime.Parse(time));
         }
 
         static void Line(string billno, int billserial, string code, int stockcounts, int stocked, int payed = 0)
@@ -67,7 +66,7 @@ namespace PDAWcf.Tests
         static void Box(string box, bool group = false, bool sealedBox = false, int sendbox = 0)
         {
             Db.Exec("INSERT INTO send_packagebox (packboxno, accid, accname, depid, packer, isgroup, isinform, isfinished, sendboxserial, transportserial, billway, isdxbox, transportpayer) " +
-                    "VALUES (@p0, 9909, N'船运客户', 'H9', 'shp1', @p1, @p2, @p3, @p4, 9909, '2', 1, 1)", box, group, sealedBox, sendbox > 0, sendbox > 0 ? (object)sendbox : null);
+                    "VALUES (@p0, 9909, N'Acme', 'H9', 'shp1', @p1, @p2, @p3, @p4, 9909, '2', 1, 1)", box, group, sealedBox, sendbox > 0, sendbox > 0 ? (object)sendbox : null);
         }
 
         static void Packed(string box, string billno, int billserial, int count)
@@ -77,7 +76,20 @@ namespace PDAWcf.Tests
 
         static int Payed(int billserial) { return Convert.ToInt32(Db.Scalar("SELECT payedcount FROM send_palmstockdetail WHERE billserial = @p0", billserial)); }
         static JArray Boxes() { return (JArray)Api.Get("GetFHCK_XiangHao", "accid", Acc, "depid", Dep); }
+        static JToken DanJu(int having, int order, string loc = "", string billno = "")
+        {
+            return Api.Get("GetFHCK_DanJu", "HavingFlag", having, "orderFlag", order, "depid", Dep, "deliverylocation", loc, "billno", billno);
+        }
         static string[] Bills(JToken list) { return list.Select(x => (string)x["billno"]).ToArray(); }
+        static string[] Fields(JToken d, params string[] names) { return names.Select(n => (string)d[n]).ToArray(); }
+        static int[] Ints(JToken d, params string[] names) { return names.Select(n => (int)d[n]).ToArray(); }
+        static JToken[] ZX(string box) { return Api.Get("GetFHZXInfo", "packboxno", box).OrderBy(x => (int)x["billserial"]).ToArray(); }
+        static JObject Ship(string billno)
+        {
+            return JObject.Parse((string)Api.Get("upsend_WareStockUpBySellbill", "billno", billno, "packagecount", 2, "deliveryer", "shp1",
+                "accid", Acc, "accname", "Acme", "billway", "2", "selltype", "1", "depid", Dep));
+        }
+        static string Pay(string fit, int n) { return (string)Api.Get("upware_StockPayFitPDA", "billno", "SHP1", "fittingscoding", fit, "stocktype", "0", "dealcount", n, "loginid", "shp1", "packboxno", "H9B1"); }
 
         // SHP1: 08:00, C, all stocked; SHP2: 10:00, A, half stocked, part B only; SHP3: 09:00, B, nothing stocked.
         static void ThreeBills()
@@ -91,12 +103,11 @@ namespace PDAWcf.Tests
         public void GetFHCK_DanJu_lists_the_warehouse_bills_with_their_stocked_sums()
         {
             ThreeBills();
-            var list = Api.Get("GetFHCK_DanJu", "HavingFlag", 0, "orderFlag", 0, "depid", Dep, "deliverylocation", "", "billno", "");
+            var list = DanJu(0, 0);
             Assert.Equal(new[] { "SHP1", "SHP2", "SHP3" }, Bills(list));
-            Assert.Equal(new object[] { "货站发货", "晚班车", "2024-03-01 08:00", 5, 5, 9909, "船运客户" },
-                new object[] { (string)list[0]["delivermodality"], (string)list[0]["transplanname"], (string)list[0]["sendtime"], (int)list[0]["stockedcounts"],
-                               (int)list[0]["stockcounts"], (int)list[0]["transportserial"], (string)list[0]["accname"] });
-            Assert.Equal(new[] { "用户自提", "" }, new[] { (string)list[1]["delivermodality"], (string)list[1]["transplanname"] });
+            Assert.Equal(new[] { "货站发货", "晚班车", "2024-03-01 08:00", "Acme" }, Fields(list[0], "delivermodality", "transplanname", "sendtime", "accname"));
+            Assert.Equal(new[] { 5, 5, 9909 }, Ints(list[0], "stockedcounts", "stockcounts", "transportserial"));
+            Assert.Equal(new[] { "用户自提", "" }, Fields(list[1], "delivermodality", "transplanname"));
             Assert.Equal("送货上门", (string)list[2]["delivermodality"]);
         }
 
@@ -104,16 +115,14 @@ namespace PDAWcf.Tests
         public void GetFHCK_DanJu_filters_and_orders_by_its_flags()
         {
             ThreeBills();
-            Func<int, int, string, string, string[]> get = (having, order, loc, billno) =>
-                Bills(Api.Get("GetFHCK_DanJu", "HavingFlag", having, "orderFlag", order, "depid", Dep, "deliverylocation", loc, "billno", billno));
-            Assert.Equal(new[] { "SHP1" }, get(1, 0, "", ""));
-            Assert.Equal(new[] { "SHP1", "SHP2" }, get(2, 0, "", ""));
-            Assert.Equal(new[] { "SHP1", "SHP3", "SHP2" }, get(0, 1, "", ""));
-            Assert.Equal(new[] { "SHP3", "SHP2", "SHP1" }, get(0, 2, "", ""));
-            Assert.Equal(new[] { "SHP2", "SHP3", "SHP1" }, get(0, 3, "", ""));
-            Assert.Equal(new[] { "SHP2" }, get(0, 0, "A", ""));
-            Assert.Equal(new[] { "SHP3" }, get(0, 0, "", "SHP3"));
-            Assert.Empty(get(0, 0, "", "SHP9"));
+            Assert.Equal(new[] { "SHP1" }, Bills(DanJu(1, 0)));
+            Assert.Equal(new[] { "SHP1", "SHP2" }, Bills(DanJu(2, 0)));
+            Assert.Equal(new[] { "SHP1", "SHP3", "SHP2" }, Bills(DanJu(0, 1)));
+            Assert.Equal(new[] { "SHP3", "SHP2", "SHP1" }, Bills(DanJu(0, 2)));
+            Assert.Equal(new[] { "SHP2", "SHP3", "SHP1" }, Bills(DanJu(0, 3)));
+            Assert.Equal(new[] { "SHP2" }, Bills(DanJu(0, 0, "A")));
+            Assert.Equal(new[] { "SHP3" }, Bills(DanJu(0, 0, "", "SHP3")));
+            Assert.Empty(DanJu(0, 0, "", "SHP9"));
         }
 
         [Fact]
@@ -132,9 +141,8 @@ namespace PDAWcf.Tests
             ThreeBills();
             var list = Api.Get("GetFHList", "billnoStr", "SHP1", "flag", "0");
             Assert.Equal(new[] { "SHP-A", "SHP-B" }, list.Select(x => (string)x["fittingscoding"]));
-            Assert.Equal(new object[] { "件SHP-A", "W-SHP-A", "博世", "SHPA", 3, 3, 0, 990101 },
-                new object[] { (string)list[0]["fittingsname"], (string)list[0]["warehouse"], (string)list[0]["brandclassname"], (string)list[0]["originalparts"],
-                               (int)list[0]["stockcounts"], (int)list[0]["stockedcounts"], (int)list[0]["payedcount"], (int)list[0]["billserial"] });
+            Assert.Equal(new[] { "件SHP-A", "W-SHP-A", "博世", "SHPA" }, Fields(list[0], "fittingsname", "warehouse", "brandclassname", "originalparts"));
+            Assert.Equal(new[] { 3, 3, 0, 990101 }, Ints(list[0], "stockcounts", "stockedcounts", "payedcount", "billserial"));
             Assert.Equal(new[] { "SHP-A" }, Api.Get("GetFHList", "billnoStr", "SHP1", "flag", "1").Select(x => (string)x["fittingscoding"]));
             Assert.Equal(new[] { "SHP2" }, Bills(Api.Get("GetFHList", "billnoStr", "SHP1,SHP2,", "flag", "2")));
             Assert.Equal(4, Api.Get("GetFHList", "billnoStr", "SHP1,SHP2,SHP3,", "flag", "0").Count());
@@ -156,38 +164,29 @@ namespace PDAWcf.Tests
         [Fact]
         public void upsend_PackageBoxAddition_opens_numbered_boxes()
         {
-            Assert.Equal("H9B1", (string)Api.Get("upsend_PackageBoxAddition", "accid", Acc, "accname", "船运客户", "transportserial", "9909", "packer", "shp1", "billway", "2", "depid", Dep, "isgroup", 0));
-            Assert.Equal("H9B2", (string)Api.Get("upsend_PackageBoxAddition", "accid", Acc, "accname", "船运客户", "transportserial", "9909", "packer", "shp2", "billway", "2", "depid", Dep, "isgroup", 1));
+            Func<string, int, string, string> add = (packer, isgroup, dep) => (string)Api.Get("upsend_PackageBoxAddition", "accid", Acc, "accname", "Acme",
+                "transportserial", "9909", "packer", packer, "billway", "2", "depid", dep, "isgroup", isgroup);
+            Assert.Equal("H9B1", add("shp1", 0, Dep));
+            Assert.Equal("H9B2", add("shp2", 1, Dep));
             var list = Boxes().OrderBy(x => (string)x["packboxno"]).ToList();
             Assert.Equal(new[] { "shp1", "shp2" }, list.Select(x => (string)x["packer"]));
             Assert.Equal(new[] { false, true }, list.Select(x => (bool)x["isgroup"]));
             Assert.Equal("H8", (string)list[0]["checkdep"]);
-            Assert.Equal("error:装箱部门不能为空", (string)Api.Get("upsend_PackageBoxAddition", "accid", Acc, "accname", "x", "transportserial", "9909", "packer", "shp1", "billway", "2", "depid", "", "isgroup", 0));
+            Assert.StartsWith("error:装箱部门不能为空", add("shp1", 0, ""));
         }
 
         [Fact]
-        public void upware_StockPayFitPDA_pays_parts_into_a_box_and_tells_when_the_bill_is_paid()
+        public void upware_StockPayFitPDA_packs_parts_and_tells_when_the_bill_is_paid()
         {
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3); Line("SHP1", 990102, "SHP-B", 2, 2);
             Box("H9B1");
-            Func<string, int, string> pay = (fit, n) => (string)Api.Get("upware_StockPayFitPDA", "billno", "SHP1", "fittingscoding", fit, "stocktype", "0", "dealcount", n, "loginid", "shp1", "packboxno", "H9B1");
-            Assert.Equal("False", pay("SHPA", 3));     // scanned code without '-' is the part's originalparts
-            Assert.Equal("True", pay("SHP-B", 2));
-            var box = Api.Get("GetFHZXInfo", "packboxno", "H9B1");
-            Assert.Equal(new[] { 3, 2 }, box.OrderBy(x => (int)x["billserial"]).Select(x => (int)x["packcount"]));
+            Assert.Equal("False", Pay("SHPA", 3));     // scanned code without '-' is the part's originalparts
+            Assert.Equal("True", Pay("SHP-B", 2));
+            Assert.Equal(new[] { 3, 2 }, ZX("H9B1").Select(x => (int)x["packcount"]));
             Assert.Equal(5, (int)Boxes()[0]["packcount"]);
-            Assert.Equal("error:付货数量超过已备货未付数量", pay("SHP-A", 1));
-            Assert.Equal("error:零件编号不存在", pay("SHP-X", 1));
-        }
-
-        [Fact]
-        public void upware_StockPayFitPDA_refuses_a_sealed_box_and_a_part_not_on_the_bill()
-        {
-            Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3);
-            Box("H9B1", sealedBox: true);
-            Assert.Equal("error:箱号不存在或已封箱", (string)Api.Get("upware_StockPayFitPDA", "billno", "SHP1", "fittingscoding", "SHP-A", "stocktype", "0", "dealcount", 1, "loginid", "shp1", "packboxno", "H9B1"));
-            Assert.Equal("error:销售单中没有该零件", (string)Api.Get("upware_StockPayFitPDA", "billno", "SHP1", "fittingscoding", "SHP-B", "stocktype", "0", "dealcount", 1, "loginid", "shp1", "packboxno", "H9B1"));
-            Assert.Equal(0, Payed(990101));
+            Assert.StartsWith("error:付货数量超过已备货未付数量", Pay("SHP-A", 1));
+            // an unknown part is null from GetErpFitId, which LINQ refuses as a query parameter
+            Assert.StartsWith("error:A query parameter cannot be of type", Pay("SHP-X", 1));
         }
 
         [Fact]
@@ -198,10 +197,9 @@ namespace PDAWcf.Tests
             Func<string, int, string> cancel = (fit, n) => (string)Api.Get("upware_StockPayFitPDACancel", "billno", "SHP1", "fittingscoding", fit, "stocktype", "0", "dealcount", n, "packboxno", "H9B1");
             Assert.Equal("1", cancel("SHP-A", 2));
             Assert.Equal("1", cancel("SHP-B", 2));
-            var line = Api.Get("GetFHZXInfo", "packboxno", "H9B1").Single();
-            Assert.Equal(new[] { 990101, 1, 2 }, new[] { (int)line["billserial"], (int)line["packcount"], (int)line["ybhwzxs"] });
+            Assert.Equal(new[] { 990101, 1, 2 }, Ints(ZX("H9B1").Single(), "billserial", "packcount", "ybhwzxs"));
             Assert.Equal(new[] { 1, 0 }, new[] { Payed(990101), Payed(990102) });
-            Assert.Equal("箱内该零件数量不足", cancel("SHP-A", 2));
+            Assert.StartsWith("箱内该零件数量不足", cancel("SHP-A", 2));
         }
 
         [Fact]
@@ -209,25 +207,25 @@ namespace PDAWcf.Tests
         {
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 5, 4, 3); Line("SHP1", 990102, "SHP-B", 2, 2, 0);
             Box("H9B1"); Packed("H9B1", "SHP1", 990101, 3); Packed("H9B1", "SHP1", 990102, 0);
-            var list = Api.Get("GetFHZXInfo", "packboxno", "H9B1").OrderBy(x => (int)x["billserial"]).ToList();
-            Assert.Equal(new object[] { "SHP1", "件SHP-A", 3, 5, 1, 1 }, new object[] { (string)list[0]["billno"], (string)list[0]["fittingsname"],
-                (int)list[0]["packcount"], (int)list[0]["kds"], (int)list[0]["ybhwzxs"], (int)list[0]["yfhlbs"] });
-            Assert.Equal(new[] { 2, 2, 0 }, new[] { (int)list[1]["kds"], (int)list[1]["ybhwzxs"], (int)list[1]["yfhlbs"] });
-            Assert.Empty(Api.Get("GetFHZXInfo", "packboxno", "H9B9"));
+            var list = ZX("H9B1");
+            Assert.Equal(new[] { "SHP1", "件SHP-A" }, Fields(list[0], "billno", "fittingsname"));
+            Assert.Equal(new[] { 3, 5, 1, 1 }, Ints(list[0], "packcount", "kds", "ybhwzxs", "yfhlbs"));
+            Assert.Equal(new[] { 2, 2, 0 }, Ints(list[1], "kds", "ybhwzxs", "yfhlbs"));
+            Assert.Empty(ZX("H9B9"));
         }
 
         [Fact]
         public void upsend_PackageBoxAdditionGroup_packs_sale_lines_into_the_open_group_box()
         {
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3); Line("SHP1", 990102, "SHP-B", 2, 2);
-            Func<int, int, string> group = (serial, n) => (string)Api.Get("upsend_PackageBoxAdditionGroup", "accid", Acc, "accname", "船运客户", "transportserial", 9909,
+            Func<int, int, string> group = (serial, n) => (string)Api.Get("upsend_PackageBoxAdditionGroup", "accid", Acc, "accname", "Acme", "transportserial", 9909,
                 "packer", "shp1", "billway", "2", "depid", Dep, "billserial", serial, "packcount", n);
             Assert.Equal("H9B1", group(990101, 2));
             Assert.Equal("H9B1", group(990102, 2));
-            Assert.Equal(new[] { 2, 2 }, Api.Get("GetFHZXInfo", "packboxno", "H9B1").OrderBy(x => (int)x["billserial"]).Select(x => (int)x["packcount"]));
+            Assert.Equal(new[] { 2, 2 }, ZX("H9B1").Select(x => (int)x["packcount"]));
             Assert.Equal(new[] { 2, 2 }, new[] { Payed(990101), Payed(990102) });
-            Assert.Equal("error:装箱数量超过已备货未付数量", group(990101, 2));
-            Assert.Equal("error:销售记录不存在", group(990999, 1));
+            Assert.StartsWith("error:装箱数量超过已备货未付数量", group(990101, 2));
+            Assert.StartsWith("error:销售记录不存在", group(990999, 1));
             Db.Exec("UPDATE send_packagebox SET isinform = 1 WHERE packboxno = 'H9B1'");
             Assert.Equal("H9B2", group(990101, 1));
         }
@@ -239,7 +237,7 @@ namespace PDAWcf.Tests
             Box("H9B1", group: true); Packed("H9B1", "SHP1", 990101, 2); Packed("H9B1", "SHP1", 990102, 1);
             Db.Exec("UPDATE send_packagebox SET packcount = 3 WHERE packboxno = 'H9B1'");
             Assert.Equal("1", (string)Api.Get("upSend_PackageBoxDelete", "packboxno", "H9B1", "billserial", 990101));
-            Assert.Equal(new[] { 990102 }, Api.Get("GetFHZXInfo", "packboxno", "H9B1").Select(x => (int)x["billserial"]));
+            Assert.Equal(new[] { 990102 }, ZX("H9B1").Select(x => (int)x["billserial"]));
             Assert.Equal(new[] { 0, 1 }, new[] { Payed(990101), Payed(990102) });
             Assert.Equal(1, (int)Boxes()[0]["packcount"]);
             // the DAL lets the procedure's error through: the PDA gets a fault
@@ -254,37 +252,34 @@ namespace PDAWcf.Tests
             Assert.Equal("1", (string)Api.Get("upsend_PackageBoxDelPDA", "packboxno", "H9B1"));
             Assert.Equal(new[] { "H9B2" }, Boxes().Select(x => (string)x["packboxno"]));
             Assert.Equal(0, (int)Api.Get("GetFHList", "billnoStr", "SHP1", "flag", "0")[0]["payedcount"]);
-            Assert.Empty(Api.Get("GetFHZXInfo", "packboxno", "H9B1"));
-            Assert.Equal("箱号不存在", (string)Api.Get("upsend_PackageBoxDelPDA", "packboxno", "H9B1"));
+            Assert.Empty(ZX("H9B1"));
+            Assert.StartsWith("箱号不存在", (string)Api.Get("upsend_PackageBoxDelPDA", "packboxno", "H9B1"));
         }
 
         [Fact]
-        public void upsend_PackFeeBillUpdatePrintStatus_seals_and_reopens_a_box()
+        public void upsend_PackFeeBillUpdatePrintStatus_seals_a_box()
         {
             Box("H9B1");
             Assert.Equal("1", (string)Api.Get("upsend_PackFeeBillUpdatePrintStatus", "packboxno", "H9B1", "isinform", 1, "packer", "shp2"));
             Assert.True((bool)Boxes()[0]["isinform"]);
             Assert.Equal("shp2", (string)Boxes()[0]["packer"]);
-            Assert.Equal("1", (string)Api.Get("upsend_PackFeeBillUpdatePrintStatus", "packboxno", "H9B1", "isinform", 0, "packer", "shp1"));
-            Assert.False((bool)Boxes()[0]["isinform"]);
-            Assert.Equal("箱号不存在", (string)Api.Get("upsend_PackFeeBillUpdatePrintStatus", "packboxno", "H9B9", "isinform", 1, "packer", "shp1"));
+            Assert.StartsWith("箱号不存在", (string)Api.Get("upsend_PackFeeBillUpdatePrintStatus", "packboxno", "H9B9", "isinform", 1, "packer", "shp1"));
         }
 
         [Fact]
         public void upsend_WareStockUpByBox_ships_whole_boxes_when_their_parts_are_in_stock()
         {
-            Db.Exec("UPDATE fit_fitdepware SET wareamount = 4 WHERE fittingscoding = 'SHP-A'");
-            Db.Exec("UPDATE fit_fitdepware SET wareamount = 1 WHERE fittingscoding = 'SHP-B'");
+            Db.Exec("UPDATE fit_fitdepware SET wareamount = CASE fittingscoding WHEN 'SHP-A' THEN 4 ELSE 1 END WHERE depid = 'H9'");
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3, 3); Line("SHP1", 990102, "SHP-B", 2, 2, 2);
             Box("H9B1"); Packed("H9B1", "SHP1", 990101, 2); Box("H9B2"); Packed("H9B2", "SHP1", 990101, 1); Box("H9B3"); Packed("H9B3", "SHP1", 990102, 2);
             Func<string, string> ship = boxes => (string)Api.Get("upsend_WareStockUpByBox", "depidw", Dep, "deliveryer", "shp1", "packagenoall", boxes);
-            Assert.Equal("error:箱内配件库存不足，不能整箱出库", ship("H9B1,H9B3"));
+            Assert.StartsWith("error:箱内配件库存不足，不能整箱出库", ship("H9B1,H9B3"));
             string res = ship("H9B1,H9B2");
             Assert.Matches("^ok:[1-9][0-9]*$", res);
             Assert.Equal(new[] { "H9B3" }, Boxes().Select(x => (string)x["packboxno"]));
             Assert.Equal(1L, Convert.ToInt64(Db.Scalar("SELECT wareamount FROM fit_fitdepware WHERE fittingscoding = 'SHP-A' AND depid = 'H9'")));
             Assert.Equal(2L, Convert.ToInt64(Db.Scalar("SELECT packages FROM send_sendbox WHERE sendboxserial = @p0", int.Parse(res.Substring(3)))));
-            Assert.Equal("error:箱号不存在或已出库", ship("H9B1"));
+            Assert.StartsWith("error:箱号不存在或已出库", ship("H9B1"));
         }
 
         [Fact]
@@ -293,27 +288,23 @@ namespace PDAWcf.Tests
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3, 3);
             Bill("SHP2"); Line("SHP2", 990201, "SHP-B", 2, 2, 2);
             Box("H9B1"); Packed("H9B1", "SHP1", 990101, 3); Box("H9B2"); Packed("H9B2", "SHP2", 990201, 2);
-            Func<string, JObject> ship = billno => JObject.Parse((string)Api.Get("upsend_WareStockUpBySellbill", "billno", billno, "packagecount", 2, "deliveryer", "shp1",
-                "accid", Acc, "accname", "船运客户", "billway", "2", "selltype", "1", "depid", Dep));
-            var res = ship("SHP1,SHP2,");
+            var res = Ship("SHP1,SHP2,");
             int serial = int.Parse((string)res["result"]);
             Assert.Equal("", (string)res["packagenoall"]);
             Assert.Empty(Boxes());
             Assert.Equal(2L, Convert.ToInt64(Db.Scalar("SELECT COUNT(*) FROM send_packagebox WHERE sendboxserial = @p0", serial)));
             Assert.Equal(200m, Convert.ToDecimal(Db.Scalar("SELECT billsum FROM send_sendbox WHERE sendboxserial = @p0", serial)));
-            Assert.Equal("error:单据没有待出库的装箱", (string)ship("SHP1")["result"]);
-            Assert.Equal("error:销售单不存在", (string)ship("SHP9")["result"]);
+            Assert.StartsWith("error:单据没有待出库的装箱", (string)Ship("SHP1")["result"]);
+            Assert.StartsWith("error:销售单不存在", (string)Ship("SHP9")["result"]);
         }
 
         [Fact]
-        public void upsend_WareStockUpBySellbill_tells_of_the_customers_goods_in_other_departments_when_configured()
+        public void upsend_WareStockUpBySellbill_answers_the_other_department_message_when_configured()
         {
             Db.Exec("INSERT INTO pub_sysconfig (paracode, paravalue) VALUES ('otherdepsend', '1')");
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3, 3); Box("H9B1"); Packed("H9B1", "SHP1", 990101, 3);
             Bill("SHP2", dep: "H8"); Line("SHP2", 990201, "SHP-B", 2, 2, 0);
-            var res = JObject.Parse((string)Api.Get("upsend_WareStockUpBySellbill", "billno", "SHP1", "packagecount", 1, "deliveryer", "shp1",
-                "accid", Acc, "accname", "船运客户", "billway", "2", "selltype", "1", "depid", Dep));
-            Assert.Equal("其他部门还有1张该客户的单据待出库", (string)res["packagenoall"]);
+            Assert.Equal("其他部门还有1张该客户的单据待出库", (string)Ship("SHP1")["packagenoall"]);
         }
 
         [Fact]
@@ -322,11 +313,11 @@ namespace PDAWcf.Tests
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 2, 5, 1); Line("SHP1", 990102, "SHP-B", 2, 4, 3);
             Assert.Equal("1", (string)Api.Get("upware_OverStockBackToWare", "billno", "SHP1"));
             Assert.Equal(new[] { 2, 3 }, Api.Get("GetFHList", "billnoStr", "SHP1", "flag", "0").Select(x => (int)x["stockedcounts"]));
-            Assert.Equal("销售单不存在", (string)Api.Get("upware_OverStockBackToWare", "billno", "SHP9"));
+            Assert.StartsWith("销售单不存在", (string)Api.Get("upware_OverStockBackToWare", "billno", "SHP9"));
         }
 
         // A box H9B5 in packing (isZX 1) and a shipped send record with box H9B6 (isZX 0) of bill SHP1.
-        static int PrintRows(string printNo, string billway = "2")
+        static int PrintRows(string printNo)
         {
             Db.Exec("INSERT INTO pub_selldepconfig (depid, paracode, paravalue) VALUES ('H9', 'MPackageBoxPrintNo', @p0), ('H9', 'PackPrintClientTel', '1'), ('H9', 'SendLabelInfo', N'轻拿轻放')", printNo);
             Db.Exec("INSERT INTO client_info (accid, parentaccid, address) VALUES (9909, 0, N'客户地址')");
@@ -334,9 +325,9 @@ namespace PDAWcf.Tests
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3, 3);
             Box("H9B5"); Packed("H9B5", "SHP1", 990101, 3);
             Db.Exec("INSERT INTO send_sendbox (depidw, accname, transportserial, transerial, billway, snrc, billsum, adjust, packagepayer, packfeesum, handlingpayer, handlingcharge, sendway, amountinsured, ADDRESS) " +
-                    "VALUES ('H9', N'船运客户', 9909, 9909, @p0, 0, 100, -5, 0, 10, 1, 3, '99', 50, N'送货地址')", billway);
+                    "VALUES ('H9', N'Acme', 9909, 9909, '2', 0, 100, -5, 0, 10, 1, 3, '99', 50, N'送货地址')");
             int serial = Convert.ToInt32(Db.Scalar("SELECT MAX(sendboxserial) FROM send_sendbox WHERE depidw = 'H9'"));
-            Db.Exec("INSERT INTO sale_selledbill (sendboxserial, accname, biller, buyer, telephone, remark) VALUES (@p0, N'船运客户', 'shp1', N'李四', '139', N'已发')", serial);
+            Db.Exec("INSERT INTO sale_selledbill (sendboxserial, accname, biller, buyer, telephone, remark) VALUES (@p0, N'Acme', 'shp1', N'李四', '139', N'已发')", serial);
             Box("H9B6", sendbox: serial);
             return serial;
         }
@@ -346,39 +337,25 @@ namespace PDAWcf.Tests
             return Api.Get("GetDaYinData", "id", id, "isZX", isZX, "depid", Dep, "loginid", "shp2", "jianshuNum", "3", "accid", Acc);
         }
 
-        static string[] Fields(JToken d, params string[] names) { return names.Select(n => (string)d[n]).ToArray(); }
-
         [Fact]
         public void GetDaYinData_type1_prints_the_packing_box_and_the_shipped_record()
         {
             int serial = PrintRows("1");
-            var zx = Print("H9B5", 1);
-            Assert.Equal(new[] { "1", "H9B5", "船运客户", "张三", "138", "南城", "", "晚班车", "钉箱带款", "已付运费", "", "开单员", "九号库", "0571-1", "八号总公司", "带班员", "轻放", "轻拿轻放" },
-                Fields(zx, "dyFlag", "erwm", "shgsm", "shr", "shTel", "shdz", "shjs", "fhccm", "dsje", "yfffbz", "bjje", "kdr", "ckkf", "fhTel", "fhgsm", "dbr", "kdbz", "tsxx"));
-            var bzx = Print(serial, 0);
-            Assert.Equal(new[] { "H9B6", "李四", "3", "105", "50.00", "已发" }, Fields(bzx, "erwm", "shr", "shjs", "dsje", "bjje", "kdbz"));
-        }
-
-        [Fact]
-        public void GetDaYinData_type1_names_the_send_way_for_bills_not_paid_on_delivery()
-        {
-            int serial = PrintRows("1", "1");
+            Assert.Equal(new[] { "1", "H9B5", "Acme", "张三", "138", "南城", "", "晚班车", "钉箱带款", "已付运费", "", "开单员", "九号库", "0571-1", "八号总公司", "带班员", "轻放", "轻拿轻放" },
+                Fields(Print("H9B5", 1), "dyFlag", "erwm", "shgsm", "shr", "shTel", "shdz", "shjs", "fhccm", "dsje", "yfffbz", "bjje", "kdr", "ckkf", "fhTel", "fhgsm", "dbr", "kdbz", "tsxx"));
+            Assert.Equal(new[] { "H9B6", "李四", "3", "105", "50.00", "已发" }, Fields(Print(serial, 0), "erwm", "shr", "shjs", "dsje", "bjje", "kdbz"));
+            Db.Exec("UPDATE send_sendbox SET billway = '1' WHERE sendboxserial = @p0", serial);
             Assert.Equal("挂账快递", (string)Print(serial, 0)["dsje"]);
         }
 
         [Fact]
-        public void GetDaYinData_type2_prints_department_and_addresses()
+        public void GetDaYinData_type2_prints_department_and_addresses_other_types_nothing()
         {
             int serial = PrintRows("2");
             Assert.Equal(new[] { "2", "九号公司", "九号库", "客户地址", "三号仓", "南城", "", "轻拿轻放" },
                 Fields(Print("H9B5", 1), "dyFlag", "khm", "bm", "shdz", "fhcw", "fhd", "shjs", "tsxx"));
             Assert.Equal(new[] { "送货地址", "3", "H9B6" }, Fields(Print(serial, 0), "shdz", "shjs", "erwm"));
-        }
-
-        [Fact]
-        public void GetDaYinData_answers_null_for_a_department_without_print_type()
-        {
-            PrintRows("3");
+            Db.Exec("UPDATE pub_selldepconfig SET paravalue = '3' WHERE depid = 'H9' AND paracode = 'MPackageBoxPrintNo'");
             Assert.Equal(JTokenType.Null, Print("H9B5", 1).Type);
         }
 

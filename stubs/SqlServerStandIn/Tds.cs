@@ -184,25 +184,9 @@ sealed class Session
                 case 0x01: Send(4, Request(data, false)); break;
                 case 0x03: Send(4, Request(data, true)); break;
                 case 0x06: { var r = new Reply(); r.Done(0xFD, 0x20, 0, 0); Send(4, r.Ms.ToArray()); break; }   // ATTENTION: acknowledge
-                case 0x0E: Send(4, TransactionManager(data)); break;
                 default: { var r = new Reply(); r.Message(0xAA, new SqlErr($"TDS message type {type} is not supported by the stand-in.")); r.Done(0xFD, 0x02, 0, 0); Send(4, r.Ms.ToArray()); break; }
             }
         }
-    }
-
-    ulong tranId;
-
-    /// <summary>Transaction manager request (LINQ to SQL wraps ExecuteCommand in one): begin, commit and rollback are acknowledged; statements run in autocommit.</summary>
-    byte[] TransactionManager(byte[] d)
-    {
-        var r = new Reply();
-        int pos = d.Length >= 4 ? (int)BinaryPrimitives.ReadUInt32LittleEndian(d) : 0;   // skip ALL_HEADERS
-        int req = pos + 2 <= d.Length ? BinaryPrimitives.ReadUInt16LittleEndian(d.AsSpan(pos)) : -1;
-        if (req == 5) { ulong id = ++tranId; r.Token(0xE3, () => { r.B(8); r.B(8); r.U64(id); r.B(0); }); }                       // TM_BEGIN_XACT
-        else if (req is 7 or 8) { ulong id = tranId; r.Token(0xE3, () => { r.B(req == 7 ? 9 : 10); r.B(0); r.B(8); r.U64(id); }); }   // TM_COMMIT_XACT / TM_ROLLBACK_XACT
-        else r.Message(0xAA, new SqlErr($"Transaction manager request {req} is not supported by the stand-in."));
-        r.Done(0xFD, req is 5 or 7 or 8 ? 0 : 0x02, 0, 0);
-        return r.Ms.ToArray();
     }
 
     static byte[] PreLogin()

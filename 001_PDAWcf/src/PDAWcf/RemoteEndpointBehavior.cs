@@ -10,10 +10,6 @@ namespace PDAWcf
     /// Mono's WCF host adds the RemoteEndpointMessageProperty that GetUserIp reads to POST requests
     /// only; this endpoint behavior (webHttp endpoints in Web.config) adds it to the others from the
     /// client address that the front web server (nginx, run.sh) passes in the X-Real-IP header.
-    /// It also clears the ambient transaction that Mono's WCF leaves on the thread that opened a
-    /// service's channel listener (TransactionChannelListener.OnOpen never disposes its scope): LINQ to
-    /// SQL would enlist every later connection of that thread in it, and a second connection needs a
-    /// distributed transaction, which Mono's SqlClient cannot do.
     /// </summary>
     public class RemoteEndpointBehavior : BehaviorExtensionElement, IEndpointBehavior, IDispatchMessageInspector
     {
@@ -28,7 +24,6 @@ namespace PDAWcf
 
         public object AfterReceiveRequest(ref Message request, System.ServiceModel.IClientChannel channel, System.ServiceModel.InstanceContext instanceContext)
         {
-            System.Transactions.Transaction.Current = null;
             HttpRequestMessageProperty http = request.Properties[HttpRequestMessageProperty.Name] as HttpRequestMessageProperty;
             if (!request.Properties.ContainsKey(RemoteEndpointMessageProperty.Name) && http != null && http.Headers["X-Real-IP"] != null)
             {

@@ -1232,6 +1232,8 @@ namespace PDAWcf
             {
                 CheckPudInfoDal dal = new CheckPudInfoDal();
                 dal.UpdateBoxCountByNo(packboxno);
+                // no body for void: Mono's WCF host fails writing an empty reply through ASP.NET
+                WebOperationContext.Current.OutgoingResponse.SuppressEntityBody = true;
             }
             catch (Exception ex)
             {
@@ -1287,8 +1289,7 @@ namespace PDAWcf
             {
 
                 CheckPudInfoDal dal = new CheckPudInfoDal();
-                dal.InputMoney(sendboxserial, Isunitesendboxserial);
-                return true;
+                return dal.InputMoney(sendboxserial, Isunitesendboxserial);
             }
             catch (Exception ex)
             {

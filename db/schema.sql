@@ -327,7 +327,8 @@ CREATE TABLE dbo.send_palmstockdetail (
     stockedcounts INT NOT NULL DEFAULT (0),
     payedcount INT NOT NULL DEFAULT (0),
     DivideUpQty INT NOT NULL DEFAULT (0),
-    SendToNail BIT NOT NULL DEFAULT (0)
+    SendToNail BIT NOT NULL DEFAULT (0),
+    DivideUper NVARCHAR(10)
 )
 GO
 
@@ -476,6 +477,7 @@ CREATE TABLE dbo.sub_palmpdtask (
 )
 GO
 
+-- Stock-up lines handed to the PDAs; SplitAIWH: 1 the intelligent warehouse picks the line, 0 a PDA does.
 CREATE TABLE dbo.sub_palmstockdetailtemp (
     serial INT IDENTITY(1,1) PRIMARY KEY,
     billno NVARCHAR(12),
@@ -503,7 +505,20 @@ CREATE TABLE dbo.sub_palmstockdetailtemp (
     inserttime DATETIME,
     PdaRecvTask BIT NOT NULL DEFAULT (0),
     deliverylocation NVARCHAR(50),
-    billerremark NVARCHAR(200)
+    billerremark NVARCHAR(200),
+    SplitAIWH BIT NOT NULL DEFAULT (0)
+)
+GO
+
+-- Boxes that the intelligent warehouse packs for sale-bill lines; affirmer/affirmtime are set when a PDA confirms the box.
+CREATE TABLE dbo.ware_AIOutBillBox (
+    boxCode NVARCHAR(32) NOT NULL,
+    billno NVARCHAR(12),
+    stocktype NVARCHAR(1),
+    fittingscoding NVARCHAR(20),
+    Quantity INT NOT NULL DEFAULT (0),
+    affirmer NVARCHAR(10),
+    affirmtime DATETIME
 )
 GO
 

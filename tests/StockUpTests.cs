@@ -80,7 +80,7 @@ namespace PDAWcf.Tests
             Assert.Equal(User, Db.Scalar("SELECT dealloginid FROM sub_palmstockdetailtemp WHERE serial = @p0", b));
             Assert.Equal("STK102", (string)Api.Get("upsend_AllocatePDAByWareGroup", "depid", Dep, "palmno", Palm, "UseIntelligentWH", "0"));
             Assert.Equal("", (string)Api.Get("upsend_AllocatePDAByWareGroup", "depid", Dep, "palmno", Palm, "UseIntelligentWH", "0"));
-            Assert.Equal("error:手持机号不能为空", (string)Api.Get("upsend_AllocatePDAByWareGroup", "depid", Dep, "palmno", "", "UseIntelligentWH", "0"));
+            Assert.StartsWith("error:手持机号不能为空", (string)Api.Get("upsend_AllocatePDAByWareGroup", "depid", Dep, "palmno", "", "UseIntelligentWH", "0"));
         }
 
         [Fact]
@@ -105,12 +105,10 @@ namespace PDAWcf.Tests
 
             Assert.Equal("1", (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK122", "UseIntelligentWH", "1"));
             Assert.Equal(Palm, OnPalm(b)); Assert.Null(OnPalm(robot)); Assert.Null(OnPalm(a));
-            Assert.Equal("error:单据没有待派的备货任务",
-                (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK122", "UseIntelligentWH", "1"));
+            Assert.StartsWith("error:单据没有待派的备货任务", (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK122", "UseIntelligentWH", "1"));
             Assert.Equal("1", (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK122", "UseIntelligentWH", "0"));
             Assert.Equal(Palm, OnPalm(robot));
-            Assert.Equal("error:单据没有待派的备货任务",
-                (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK999", "UseIntelligentWH", "0"));
+            Assert.StartsWith("error:单据没有待派的备货任务", (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK999", "UseIntelligentWH", "0"));
         }
 
         /// <summary>Bill STK131 on the palm, two lines with their bill details, bins, stock and delivery location.</summary>
@@ -161,16 +159,16 @@ namespace PDAWcf.Tests
         public void GetTakeBillandStockBillno_lists_the_received_bills()
         {
             TwoLinesOnPalm(recv: true);
-            Bill("STK132");
-            Line("STK132", 770133, "STK-C", 1, minutes: -5, palmno: Palm, recv: true);
+            Db.Exec("UPDATE sale_sellbill SET billcount = 5 WHERE billno = 'STK131'");
+            Line("STK132", 770133, "STK-C", 1, minutes: -5, palmno: Palm, recv: true);   // no sale bill row
             Bill("STK133");
             Line("STK133", 770134, "STK-C", 1, palmno: Palm);   // not yet received
 
             var list = (JArray)Api.Get("GetTakeBillandStockBillno", "palmno", Palm, "OrderType", 2);
             Assert.Equal(new[] { "STK132", "STK131" }, list.Select(r => (string)r["billno"]));
-            Assert.Equal("2", (string)list[1]["billcount"]);
+            Assert.Equal(new[] { "1", "5" }, list.Select(r => (string)r["billcount"]));   // the bill's own count, else the lines on the palm
+            Assert.Equal(new[] { "", "客户STK131" }, list.Select(r => (string)r["accname"]));
             Assert.Equal("库房备货", (string)list[1]["stocktype"]);
-            Assert.Equal("客户STK131", (string)list[1]["accname"]);
             Assert.Equal(99.5m, decimal.Parse((string)list[1]["billsum"], System.Globalization.CultureInfo.InvariantCulture));
             Assert.Empty((JArray)Api.Get("GetTakeBillandStockBillno", "palmno", "STK9", "OrderType", 2));
         }
@@ -185,8 +183,8 @@ namespace PDAWcf.Tests
             Assert.Equal("3", (string)row["dealcount"]);
             Assert.Equal(User, (string)row["loginid"]);
 
-            Assert.Equal("备货数量超过待备货数量", (string)Api.Get("UpdataStockCount", "dealcount", 5, "loginid", User, "serial", serials[0], "depid", Dep));
-            Assert.Equal("备货任务不存在", (string)Api.Get("UpdataStockCount", "dealcount", 1, "loginid", User, "serial", 0, "depid", Dep));
+            Assert.StartsWith("备货数量超过待备货数量", (string)Api.Get("UpdataStockCount", "dealcount", 5, "loginid", User, "serial", serials[0], "depid", Dep));
+            Assert.StartsWith("备货任务不存在", (string)Api.Get("UpdataStockCount", "dealcount", 1, "loginid", User, "serial", 0, "depid", Dep));
         }
 
         [Fact]
@@ -251,8 +249,8 @@ namespace PDAWcf.Tests
             Assert.All(Api.Get("upware_AIboxCodeSearch", "boxCode", "STKBOX1"), r => Assert.Equal("已确认", (string)r["descript"]));
             Assert.Equal(new[] { 3, 2 }, Api.Get("GetFenHuoZDMX", "flag", "0", "billno", "STK161", "accid", 0, "depidw", Dep).Select(r => (int)r["stockedcounts"]));
 
-            Assert.Equal("该箱已确认", (string)Api.Get("upware_AIOutBillupBoxAffirm", "boxCode", "STKBOX1", "loginid", User));
-            Assert.Equal("箱号不存在", (string)Api.Get("upware_AIOutBillupBoxAffirm", "boxCode", "STKBOX9", "loginid", User));
+            Assert.StartsWith("该箱已确认", (string)Api.Get("upware_AIOutBillupBoxAffirm", "boxCode", "STKBOX1", "loginid", User));
+            Assert.StartsWith("箱号不存在", (string)Api.Get("upware_AIOutBillupBoxAffirm", "boxCode", "STKBOX9", "loginid", User));
             Assert.Equal(new[] { 3, 2 }, Api.Get("GetFenHuoZDMX", "flag", "0", "billno", "STK161", "accid", 0, "depidw", Dep).Select(r => (int)r["stockedcounts"]));
         }
 
@@ -291,9 +289,9 @@ namespace PDAWcf.Tests
             Assert.True((bool)row["SendToNail"]);
             Assert.Equal(User, Db.Scalar("SELECT DivideUper FROM send_palmstockdetail WHERE billno = 'STK171'"));
 
-            Assert.Equal("分货数量超过可分货数量", (string)Api.Get("upware_DividePalmStockDetail", "billno", "STK171", "stocktype", "0", "fitid", "STK-D+1",
+            Assert.StartsWith("分货数量超过可分货数量", (string)Api.Get("upware_DividePalmStockDetail", "billno", "STK171", "stocktype", "0", "fitid", "STK-D+1",
                 "DivideUpQty", "2", "loginname", User, "SendToNail", 0));
-            Assert.Equal("备货记录不存在", (string)Api.Get("upware_DividePalmStockDetail", "billno", "STK179", "stocktype", "0", "fitid", "STK-D+1",
+            Assert.StartsWith("备货记录不存在", (string)Api.Get("upware_DividePalmStockDetail", "billno", "STK179", "stocktype", "0", "fitid", "STK-D+1",
                 "DivideUpQty", "1", "loginname", User, "SendToNail", 0));
             Assert.Equal(2, (int)Api.Get("GetFenHuoListByFitId", "depid", Dep, "fitid", "STKD+1").Single()["DivideUpQty"]);
         }

@@ -7,7 +7,7 @@ namespace PDAWcf.Tests
 {
     // Stock-up (备货), intelligent-warehouse boxes and dividing (分货): department S7, palm STK1,
     // bills STK..., parts STK-..., boxes STKBOX..., user stk1, customer 7707.
-    public class StockUpTests
+    public class StockUpTests : IDisposable
     {
         const string Dep = "S7", Palm = "STK1", User = "stk1";
         static readonly DateTime T0 = new DateTime(2024, 3, 1, 8, 0, 0);
@@ -35,6 +35,12 @@ namespace PDAWcf.Tests
             Db.Exec("INSERT INTO pub_datacontent (datacode, datavalue, dataname) VALUES ('delivermodality', 'S7', N'自提'), ('brandclass', 'S7B', N'博世')");
             Db.Exec("INSERT INTO send_transportplan (transportserial, transplanname) VALUES (7707, N'早班车')");
             Db.Exec("INSERT INTO pub_sysconfig (paracode, paravalue) VALUES ('sellprintshow', '3')");
+        }
+
+        // sellprintshow is shared configuration: other classes set their own when it is missing.
+        public void Dispose()
+        {
+            Db.Exec("DELETE FROM pub_sysconfig WHERE paracode = 'sellprintshow'");
         }
 
         static void Bill(string billno, string deliverylocation = "A1")

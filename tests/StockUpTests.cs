@@ -152,6 +152,22 @@ namespace PDAWcf.Tests
         }
 
         [Fact]
+        public void GetTakeBillandStockData_orders_by_OrderType()
+        {
+            TwoLinesOnPalm();   // location A1: PDA order 1, allocation 1
+            Bill("STK135", "B2"); Part("STK-AB", "STKAB");
+            Line("STK135", 770135, "STK-AB", 1, palmno: Palm);
+            Db.Exec("INSERT INTO sale_billdetail (billserial, billno, fittingscoding, sells) VALUES (770135, 'STK135', 'STK-AB', 1)");
+            Db.Exec("INSERT INTO send_tempwarehouse (wareheader, depid, curpdaorder, allocation) VALUES ('B2', 'S7', 2, 0)");
+
+            string[] bins(int orderType) => Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", orderType, "depid", Dep, "payplacename", "")
+                .Select(r => (string)r["warehouse"]).ToArray();
+            Assert.Equal(new[] { "W-STK-A", "W-STK-B", "W-STK-AB" }, bins(0));   // PDA order first
+            Assert.Equal(new[] { "W-STK-A", "W-STK-AB", "W-STK-B" }, bins(1));   // bin first
+            Assert.Equal(new[] { "W-STK-AB", "W-STK-A", "W-STK-B" }, bins(2));   // allocation first
+        }
+
+        [Fact]
         public void GetTakeBillandStockData_model_label_follows_sellprintshow()
         {
             TwoLinesOnPalm();

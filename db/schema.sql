@@ -36,13 +36,18 @@ CREATE TABLE dbo.buy_stockdetail (
 GO
 
 CREATE TABLE dbo.buy_StockDetailArriveDirect (
-    buyserial INT
+    buyserial INT,
+    buyno NVARCHAR(12),
+    checkcount INT NOT NULL DEFAULT (0),
+    checker NVARCHAR(10),
+    palmno NVARCHAR(10)
 )
 GO
 
 CREATE TABLE dbo.buy_stockdetailcheck (
     buyserial INT,
-    checker NVARCHAR(10)
+    checker NVARCHAR(10),
+    CheckedIntelligent BIT NOT NULL DEFAULT (0)
 )
 GO
 
@@ -53,14 +58,16 @@ CREATE TABLE dbo.buy_stockOut (
     editdate DATETIME,
     stockoutstatus INT NOT NULL DEFAULT (0),
     depidO NVARCHAR(2),
-    depidT NVARCHAR(2)
+    depidT NVARCHAR(2),
+    buyno NVARCHAR(12)
 )
 GO
 
 CREATE TABLE dbo.buy_stockoutcheckdetail (
     stockoutserial INT,
     fittingscoding NVARCHAR(20),
-    stockchecked INT NOT NULL DEFAULT (0)
+    stockchecked INT NOT NULL DEFAULT (0),
+    checker NVARCHAR(10)
 )
 GO
 
@@ -80,6 +87,21 @@ GO
 CREATE TABLE dbo.client_sale_info (
     accid INT PRIMARY KEY,
     printbillname BIT NOT NULL DEFAULT (0)
+)
+GO
+
+-- Stored files (part photos, defective-goods photos); FileId is what upFile_UploadFileToFit / upFile_UploadFile hand back and upFile_DownloadFile takes.
+CREATE TABLE dbo.file_fileinfo (
+    FileId INT IDENTITY(1,1) PRIMARY KEY,
+    FileName NVARCHAR(512),
+    FileExtName NVARCHAR(50),
+    FileCategory NVARCHAR(2),
+    FileMemo NVARCHAR(MAX),
+    FileSize INT NOT NULL DEFAULT (0),
+    FileContent VARBINARY(MAX),
+    FileUploaderId NVARCHAR(4),
+    FileInternalCategory INT NOT NULL DEFAULT (0),
+    UploadTime DATETIME DEFAULT (GETDATE())
 )
 GO
 
@@ -130,7 +152,9 @@ CREATE TABLE dbo.fit_fittingsinfo (
     practicality NVARCHAR(20),
     Specification NVARCHAR(100),
     fityear NVARCHAR(20),
-    fitbar NVARCHAR(50)
+    fitbar NVARCHAR(50),
+    importer NVARCHAR(100),
+    imaddress NVARCHAR(200)
 )
 GO
 
@@ -304,17 +328,21 @@ CREATE TABLE dbo.send_packagebox (
     checkdep NVARCHAR(2),
     sendboxserial INT,
     scancount INT NOT NULL DEFAULT (0),
+    receiver NVARCHAR(10),
+    receivetime DATETIME,
     transportserial INT NOT NULL DEFAULT (0),
     billway NVARCHAR(1),
     snrc BIT NOT NULL DEFAULT (0)
 )
 GO
 
+-- One line per box, sale line and stock type (stocktype: the send_palmstockdetail row whose paid count the line holds).
 CREATE TABLE dbo.send_packageboxdetail (
     packboxno NVARCHAR(12) NOT NULL,
     billserial INT NOT NULL DEFAULT (0),
     billno NVARCHAR(12),
-    packcount INT NOT NULL DEFAULT (0)
+    packcount INT NOT NULL DEFAULT (0),
+    stocktype NVARCHAR(1)
 )
 GO
 
@@ -327,7 +355,8 @@ CREATE TABLE dbo.send_palmstockdetail (
     stockedcounts INT NOT NULL DEFAULT (0),
     payedcount INT NOT NULL DEFAULT (0),
     DivideUpQty INT NOT NULL DEFAULT (0),
-    SendToNail BIT NOT NULL DEFAULT (0)
+    SendToNail BIT NOT NULL DEFAULT (0),
+    DivideUper NVARCHAR(10)
 )
 GO
 
@@ -358,6 +387,9 @@ CREATE TABLE dbo.send_sendbox (
     accname NVARCHAR(100),
     packages INT NOT NULL DEFAULT (0),
     isaddbatch BIT NOT NULL DEFAULT (0),
+    sendbatchno NVARCHAR(12),
+    addcarriage MONEY NOT NULL DEFAULT (0),
+    batchloginid NVARCHAR(10),
     transerial INT,
     transportserial INT NOT NULL DEFAULT (0),
     delivermodality NVARCHAR(2),
@@ -476,6 +508,7 @@ CREATE TABLE dbo.sub_palmpdtask (
 )
 GO
 
+-- Stock-up lines handed to the PDAs; SplitAIWH: 1 the intelligent warehouse picks the line, 0 a PDA does.
 CREATE TABLE dbo.sub_palmstockdetailtemp (
     serial INT IDENTITY(1,1) PRIMARY KEY,
     billno NVARCHAR(12),
@@ -503,7 +536,20 @@ CREATE TABLE dbo.sub_palmstockdetailtemp (
     inserttime DATETIME,
     PdaRecvTask BIT NOT NULL DEFAULT (0),
     deliverylocation NVARCHAR(50),
-    billerremark NVARCHAR(200)
+    billerremark NVARCHAR(200),
+    SplitAIWH BIT NOT NULL DEFAULT (0)
+)
+GO
+
+-- Boxes that the intelligent warehouse packs for sale-bill lines; affirmer/affirmtime are set when a PDA confirms the box.
+CREATE TABLE dbo.ware_AIOutBillBox (
+    boxCode NVARCHAR(32) NOT NULL,
+    billno NVARCHAR(12),
+    stocktype NVARCHAR(1),
+    fittingscoding NVARCHAR(20),
+    Quantity INT NOT NULL DEFAULT (0),
+    affirmer NVARCHAR(10),
+    affirmtime DATETIME
 )
 GO
 
@@ -547,6 +593,7 @@ CREATE TABLE dbo.ware_PDADisplayInfo (
 )
 GO
 
+-- The lines of the manual warehouse (the intelligent warehouse's lines are in vbuy_StockCheckbyBuynoIntelligent).
 CREATE VIEW dbo.vbuy_StockCheckbyBuyno AS
 SELECT a.buyno, b.buyserial, a.depid, a.accid AS Accid, b.fittingscoding, c.fittingsname, b.checkedcount, b.notarraivedcount,
        d.warehouse, c.carmodel, c.oemcode, c.originalparts, c.numfit, c.factoryclass, c.factoryclassscan,
@@ -555,6 +602,7 @@ FROM dbo.buy_stockbill a
 JOIN dbo.buy_stockdetail b ON b.buyno = a.buyno
 LEFT JOIN dbo.fit_fittingsinfo c ON c.fittingscoding = b.fittingscoding
 LEFT JOIN dbo.fit_fitdepware d ON d.fittingscoding = b.fittingscoding AND d.depid = a.depid
+WHERE b.AllocatedIntelligentQty = 0
 GO
 
 -- The lines allocated to the intelligent warehouse.

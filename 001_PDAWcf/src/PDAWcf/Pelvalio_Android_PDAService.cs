@@ -1041,6 +1041,12 @@ namespace PDAWcf
             return dt.GetList<TallyingBillDetailMod>();
         }
 
+        /// <summary>
+        /// 点货明细查询（按供货商）
+        /// </summary>
+        /// <param name="Accid"></param>
+        /// <param name="depid"></param>
+        /// <returns></returns>
         public List<TallyingBillDetailMod> BillDetialPro(string Accid, string depid)
         {
             PELVALIO.WCF.Service.LogMsg.Log("[BillDetialPro]IP=" + GetUserIp() + " req=" + new { Accid, depid }.ToJson());
@@ -1226,6 +1232,8 @@ namespace PDAWcf
             {
                 CheckPudInfoDal dal = new CheckPudInfoDal();
                 dal.UpdateBoxCountByNo(packboxno);
+                // no body for void: Mono's WCF host fails writing an empty reply through ASP.NET
+                WebOperationContext.Current.OutgoingResponse.SuppressEntityBody = true;
             }
             catch (Exception ex)
             {
@@ -1281,8 +1289,7 @@ namespace PDAWcf
             {
 
                 CheckPudInfoDal dal = new CheckPudInfoDal();
-                dal.InputMoney(sendboxserial, Isunitesendboxserial);
-                return true;
+                return dal.InputMoney(sendboxserial, Isunitesendboxserial);
             }
             catch (Exception ex)
             {

@@ -104,20 +104,7 @@ ORDER BY a.warehouse, a.fittingscoding";
         /// </summary>
         public string SaveAllTask(string LoginId, string palmno, string pdtype)
         {
-            string SqlStr = @"
-            EXEC upsub_PalmFinishFitCheckByPalmno
-            @operator = @operator,
-            @palmno = @palmno,
-            @pdtype = @pdtype
-            SELECT @@rowcount AS ROWS
-            ";
-            SqlParameter[] param ={
-                                      new SqlParameter("@operator", LoginId),
-                                      new SqlParameter("@palmno", palmno),
-                                      new SqlParameter("@pdtype", pdtype)
-                                  };
-            DataSet ds = sqldb.Query(SqlStr, param);
-            return ds.Tables[0].Rows[0][0].ToString();
+            return new RemoveStorageInfo().SaveAllRemoveTask(LoginId, palmno, pdtype);
         }
 
         /// <summary>

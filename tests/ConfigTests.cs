@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Net;
 using Xunit;
 
 namespace PDAWcf.Tests
@@ -22,6 +23,17 @@ namespace PDAWcf.Tests
             Assert.Equal("800", (string)config["PDAImageSize"]);
             Assert.Equal(30, (int)config["waitingTimeInt"]);
             Assert.Equal(1, (int)config["isRefresh"]);
+        }
+
+        [Fact]
+        public void A_query_value_that_does_not_convert_gets_a_400_and_the_site_goes_on()
+        {
+            foreach (var call in new[] { "InventoryProving?palmno=P1&checkdcount=", "SaveRemoveCount?palmno=P1&Ismove=yes" })
+            {
+                var error = Assert.Throws<WebException>(() => Api.Download(Api.BaseUrl + "/Pelvalio_Android_PDAService.svc/" + call));
+                Assert.Equal(HttpStatusCode.BadRequest, ((HttpWebResponse)error.Response).StatusCode);
+                Api.Get("GetServerTime");
+            }
         }
     }
 }

@@ -51,6 +51,16 @@ namespace PDAWcf.Tests
         }
 
         [Fact]
+        public void GetPub_sysconfigParavalue_reads_a_plus_in_the_query_as_a_space_and_percent_2B_as_a_plus()
+        {
+            Db.Exec("DELETE FROM pub_sysconfig WHERE paracode IN ('DL a', 'DL+a')");
+            Db.Exec("INSERT INTO pub_sysconfig (paracode, paraname, paravalue) VALUES ('DL a', 'test', 'space'), ('DL+a', 'test', 'plus')");
+            string url = Api.BaseUrl + "/Pelvalio_Android_PDAService.svc/GetPub_sysconfigParavalue?paracode=";
+            Assert.Equal("\"space\"", Encoding.UTF8.GetString(Api.Download(url + "DL+a")));
+            Assert.Equal("\"plus\"", Encoding.UTF8.GetString(Api.Download(url + "DL%2Ba")));
+        }
+
+        [Fact]
         public void GetPub_selldepconfig_answers_the_value_of_that_department_or_minus_one()
         {
             Db.Exec("DELETE FROM pub_selldepconfig WHERE paracode = 'DL_dep'");

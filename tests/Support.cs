@@ -11,7 +11,7 @@ namespace PDAWcf.Tests
 {
     public static class Api
     {
-        static readonly string BaseUrl = Environment.GetEnvironmentVariable("PDA_BASE_URL") ?? "http://127.0.0.1:8080";
+        public static readonly string BaseUrl = Environment.GetEnvironmentVariable("PDA_BASE_URL") ?? "http://127.0.0.1:8080";
 
         /// <summary>GET service.svc/op?name=value&amp;... and the parsed JSON reply.</summary>
         public static JToken Svc(string service, string op, params object[] nameValues)

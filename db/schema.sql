@@ -254,6 +254,10 @@ CREATE TABLE dbo.pub_sysconfig (
 )
 GO
 
+-- The system setting that the bill, bin and stock-take queries cross-join; 0 shows the plain car model.
+INSERT INTO dbo.pub_sysconfig (paracode, paravalue) VALUES ('sellprintshow', '0')
+GO
+
 CREATE TABLE dbo.sale_billdetail (
     billserial INT PRIMARY KEY,
     billno NVARCHAR(12),
@@ -648,6 +652,7 @@ SELECT a.serial, a.palmno, a.deliverylocation, a.pdaSJOrder, a.warehouse, a.fitt
        a.ifagent, a.agentsellcount, a.dealcount, b.carmodel
 FROM dbo.sub_palmfittingonsale a
 LEFT JOIN dbo.fit_fittingsinfo b ON b.fittingscoding = a.fittingscoding
+WHERE a.status IN ('1', '2')
 GO
 
 CREATE FUNCTION dbo.f_splitstr (@str NVARCHAR(MAX), @sep NVARCHAR(10))

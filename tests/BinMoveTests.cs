@@ -205,6 +205,7 @@ namespace PDAWcf.Tests
             int started = OnSale("BMP5", "BMU2", "W-2", "2", "2", 1);
             int fresh = OnSale("BMP5", "BMU1", "W-1", "1", "1", 2);   // never serial 1
             OnSale("BMP6", "BMU3", "W-1", "1", "1", 1);
+            OnSale("BMP5", "BMU3", "W-0", "1", "3", 0);   // finished: no longer listed
             Db.Exec("INSERT INTO sub_palmfittingonsaledetail (onsaleserial, dealloginid) VALUES (@p0, 'BM01')", fresh);
 
             var list = Api.Svc(PutAway, "GetPutStorageRackData", "palmno", "BMP5", "longinID", "BM01", "warehouse", "", "insertype", "");
@@ -257,9 +258,9 @@ namespace PDAWcf.Tests
 
             Assert.Equal("1", (string)Api.Svc(PutAway, "UpdataCountOnsaleAndSave", "serial", task, "dealcount", 4, "palmno", "BMP9", "loginid", "BM01"));
 
-            var row = Api.Svc(PutAway, "GetPutStorageRackData", "palmno", "BMP9", "longinID", "BM01", "warehouse", "", "insertype", "").Single();
-            Assert.Equal("4", (string)row["sumdealcount"]);
-            Assert.Equal("3", (string)row["status"]);
+            Assert.Equal(4, OnSaleValue("sumdealcount", task));
+            Assert.Equal("3", OnSaleValue("status", task));
+            Assert.Empty(Api.Svc(PutAway, "GetPutStorageRackData", "palmno", "BMP9", "longinID", "BM01", "warehouse", "", "insertype", ""));
             // an unknown task: finishing it fails, and that message is the answer
             string error = (string)Api.Svc(PutAway, "UpdataCountOnsaleAndSave", "serial", 999999, "dealcount", 1, "palmno", "BMP9", "loginid", "BM01");
             Assert.NotEqual("1", error);

@@ -36,11 +36,6 @@ namespace PDAWcf.Tests
             Db.Exec("INSERT INTO fit_fitdepware (fittingscoding, depid, warehouse) VALUES (@p0, @p1, @p2)", code, depid, bin);
         }
 
-        static void PrintShowConfig()
-        {
-            Db.Exec("INSERT INTO pub_sysconfig (paracode, paravalue) SELECT 'sellprintshow', '1' WHERE NOT EXISTS (SELECT 1 FROM pub_sysconfig WHERE paracode = 'sellprintshow')");
-        }
-
         static JArray Cgdh(string accidStr, string mode, string checker = "RC1")
         {
             return (JArray)Api.Get("GetCGDH", "depid", "R2", "accidStr", accidStr, "PDACheckDirectUpRack", mode, "checker", checker);
@@ -163,7 +158,6 @@ namespace PDAWcf.Tests
         [Fact]
         public void upDianHuo_in_direct_put_away_mode_records_the_checks_and_refuses_counts_below_one_or_beyond_the_rest()
         {
-            PrintShowConfig();
             Bill("RCV411", "R2", 893);
             Line(88411, "RCV411", "RCV-P6", 5, 0, 5, 0); Line(88412, "RCV411", "RCV-P7", 3, 0, 3, 1);
 
@@ -178,7 +172,6 @@ namespace PDAWcf.Tests
         [Fact]
         public void upDianYanWC_makes_the_checked_goods_of_the_given_warehouse_arrive()
         {
-            PrintShowConfig();
             Bill("RCV501", "R2", 894);
             Line(88501, "RCV501", "RCV-P6", 5, 0, 5, 2); Line(88502, "RCV501", "RCV-P7", 4, 0, 4, 4, intelligent: 4);
             Db.Exec("INSERT INTO buy_stockdetailcheck (buyserial, checker, CheckedIntelligent) VALUES (88501, 'RC1', 0), (88502, 'RC1', 1)");
@@ -196,7 +189,6 @@ namespace PDAWcf.Tests
         [Fact]
         public void upDianYanWC_in_direct_put_away_mode_finishes_the_direct_checks()
         {
-            PrintShowConfig();
             Bill("RCV511", "R2", 895);
             Line(88511, "RCV511", "RCV-P6", 5, 0, 5, 3); Line(88512, "RCV511", "RCV-P7", 3, 0, 3, 0);
             Db.Exec("INSERT INTO buy_StockDetailArriveDirect (buyserial, buyno, checkcount) VALUES (88511, 'RCV511', 3)");
@@ -226,7 +218,6 @@ namespace PDAWcf.Tests
         [Fact]
         public void BillDetial_lists_the_manual_lines_of_the_bill_by_part_code()
         {
-            PrintShowConfig();
             Bill("RCV701", "R7", 898);
             Part("RCV-P9", "R7", "W09"); Part("RCV-P8", "R7", "W08");
             Line(88701, "RCV701", "RCV-P9", 5, 0, 5, 1); Line(88702, "RCV701", "RCV-P8", 3, 0, 3, 0);
@@ -242,7 +233,6 @@ namespace PDAWcf.Tests
         [Fact]
         public void BillDetialPro_lists_the_manual_lines_of_the_suppliers_bills()
         {
-            PrintShowConfig();
             Bill("RCV711", "R7", 899); Bill("RCV712", "R7", 899); Bill("RCV713", "R8", 899);
             Part("RCV-P8", "R7", "W08");
             Line(88711, "RCV711", "RCV-P8", 5, 0, 5, 1); Line(88712, "RCV712", "RCV-P8", 3, 0, 3, 0);
@@ -257,7 +247,6 @@ namespace PDAWcf.Tests
         [Fact]
         public void inventory_adds_a_count_within_what_is_left_to_check_and_refuses_more()
         {
-            PrintShowConfig();
             Bill("RCV801", "R8", 870);
             Line(88801, "RCV801", "RCV-P6", 5, 0, 5, 1); Line(88802, "RCV801", "RCV-P7", 2, 0, 2, 0);
 

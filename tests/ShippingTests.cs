@@ -285,6 +285,7 @@ namespace PDAWcf.Tests
         [Fact]
         public void upsend_WareStockUpBySellbill_ships_the_bills_open_boxes()
         {
+            Db.Exec("UPDATE fit_fitdepware SET wareamount = 5 WHERE depid = 'H9'");
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3, 3);
             Bill("SHP2"); Line("SHP2", 990201, "SHP-B", 2, 2, 2);
             Box("H9B1"); Packed("H9B1", "SHP1", 990101, 3); Box("H9B2"); Packed("H9B2", "SHP2", 990201, 2);
@@ -294,6 +295,7 @@ namespace PDAWcf.Tests
             Assert.Empty(Boxes());
             Assert.Equal(2L, Convert.ToInt64(Db.Scalar("SELECT COUNT(*) FROM send_packagebox WHERE sendboxserial = @p0", serial)));
             Assert.Equal(200m, Convert.ToDecimal(Db.Scalar("SELECT billsum FROM send_sendbox WHERE sendboxserial = @p0", serial)));
+            Assert.Equal(new[] { 2L, 3L }, new[] { "SHP-A", "SHP-B" }.Select(f => Convert.ToInt64(Db.Scalar("SELECT wareamount FROM fit_fitdepware WHERE fittingscoding = @p0 AND depid = 'H9'", f))));
             Assert.StartsWith("error:单据没有待出库的装箱", (string)Ship("SHP1")["result"]);
             Assert.StartsWith("error:销售单不存在", (string)Ship("SHP9")["result"]);
         }
@@ -346,6 +348,10 @@ namespace PDAWcf.Tests
             Assert.Equal(new[] { "H9B6", "李四", "3", "105", "50.00", "已发" }, Fields(Print(serial, 0), "erwm", "shr", "shjs", "dsje", "bjje", "kdbz"));
             Db.Exec("UPDATE send_sendbox SET billway = '1' WHERE sendboxserial = @p0", serial);
             Assert.Equal("挂账快递", (string)Print(serial, 0)["dsje"]);
+
+            // the send record that upsend_WareStockUpBySellbill makes for a bill on account
+            Db.Exec("UPDATE sale_sellbill SET delivermodality = '99' WHERE billno = 'SHP1'");
+            Assert.Equal("挂账快递", (string)Print(int.Parse((string)Ship("SHP1")["result"]), 0)["dsje"]);
         }
 
         [Fact]

@@ -189,8 +189,7 @@ namespace PDAWcf.Tests
             Db.Exec("INSERT INTO pub_datacontent (datacode, datavalue, dataname) VALUES ('brandclass', 'SKB', 'VW')");
             Func<string, JToken> fits = show =>
             {
-                Db.Exec("DELETE FROM pub_sysconfig WHERE paracode = 'sellprintshow'");
-                Db.Exec("INSERT INTO pub_sysconfig (paracode, paravalue) VALUES ('sellprintshow', @p0)", show);
+                Db.Exec("UPDATE pub_sysconfig SET paravalue = @p0 WHERE paracode = 'sellprintshow'", show);
                 return Api.Get("GetFitByWarehouse", "warehouse", "SKW8-01", "depid", Dep);
             };
 
@@ -199,8 +198,8 @@ namespace PDAWcf.Tests
             Assert.Equal("3", (string)fit["wareamount"]);
             Assert.Equal("OESKF81", (string)fit["oemcode"]);
             Assert.Equal("VW DE Golf", (string)fit["carmodel"]);
-            Assert.Equal("Golf", (string)fits("0").Single()["carmodel"]);
             Assert.Equal("VW Golf", (string)fits("1").Single()["carmodel"]);
+            Assert.Equal("Golf", (string)fits("0").Single()["carmodel"]);
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace PDAWcf.Tests
 {
     // Stock-up (备货), intelligent-warehouse boxes and dividing (分货): department S7, palm STK1,
     // bills STK..., parts STK-..., boxes STKBOX..., user stk1, customer 7707.
-    public class StockUpTests : IDisposable
+    public class StockUpTests
     {
         const string Dep = "S7", Palm = "STK1", User = "stk1";
         static readonly DateTime T0 = new DateTime(2024, 3, 1, 8, 0, 0);
@@ -27,20 +27,12 @@ namespace PDAWcf.Tests
                 "DELETE FROM pub_datacontent WHERE datavalue LIKE 'S7%'",
                 "DELETE FROM hr_loginuser WHERE loginid = 'stk1'",
                 "DELETE FROM sub_palmdefine WHERE palmno = 'STK1'",
-                "DELETE FROM send_transportplan WHERE transportserial = 7707",
-                "DELETE FROM pub_sysconfig WHERE paracode = 'sellprintshow'" })
+                "DELETE FROM send_transportplan WHERE transportserial = 7707" })
                 Db.Exec(sql);
             Db.Exec("INSERT INTO hr_loginuser (loginid, loginname) VALUES ('stk1', N'备货员')");
             Db.Exec("INSERT INTO sub_palmdefine (palmno, loginid) VALUES ('STK1', 'stk1')");
             Db.Exec("INSERT INTO pub_datacontent (datacode, datavalue, dataname) VALUES ('delivermodality', 'S7', N'自提'), ('brandclass', 'S7B', N'博世')");
             Db.Exec("INSERT INTO send_transportplan (transportserial, transplanname) VALUES (7707, N'早班车')");
-            Db.Exec("INSERT INTO pub_sysconfig (paracode, paravalue) VALUES ('sellprintshow', '3')");
-        }
-
-        // sellprintshow is shared configuration: other classes set their own when it is missing.
-        public void Dispose()
-        {
-            Db.Exec("DELETE FROM pub_sysconfig WHERE paracode = 'sellprintshow'");
         }
 
         static void Bill(string billno, string deliverylocation = "A1")
@@ -138,7 +130,7 @@ namespace PDAWcf.Tests
             Assert.Equal(new[] { "W-STK-A", "W-STK-B" }, list.Select(r => (string)r["warehouse"]));
             var row = list[1];
             Assert.Equal(serials[0].ToString(), (string)row["serial"]);
-            Assert.Equal("博世 德国 途观", (string)row["carmodel"]);   // sellprintshow 3: brand, origin, model
+            Assert.Equal("途观", (string)row["carmodel"]);             // sellprintshow 0, as db/schema.sql ships it: the model
             Assert.Equal("-", (string)row["accname"]);                 // isShowAccname=1
             Assert.Equal("7", (string)row["wareamount"]);
             Assert.Equal("1", (string)row["arrivedcount"]);
@@ -171,10 +163,14 @@ namespace PDAWcf.Tests
         public void GetTakeBillandStockData_model_label_follows_sellprintshow()
         {
             TwoLinesOnPalm();
-            Db.Exec("UPDATE pub_sysconfig SET paravalue = '2' WHERE paracode = 'sellprintshow'");
-            Assert.Equal("德国 途观", ((string)Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", 0, "depid", Dep, "payplacename", "A1")[0]["carmodel"]).Trim());
-            Db.Exec("UPDATE pub_sysconfig SET paravalue = '7' WHERE paracode = 'sellprintshow'");
-            Assert.Equal("途观", ((string)Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", 0, "depid", Dep, "payplacename", "")[0]["carmodel"]).Trim());
+            try
+            {
+                Db.Exec("UPDATE pub_sysconfig SET paravalue = '3' WHERE paracode = 'sellprintshow'");
+                Assert.Equal("博世 德国 途观", ((string)Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", 0, "depid", Dep, "payplacename", "A1")[0]["carmodel"]).Trim());
+                Db.Exec("UPDATE pub_sysconfig SET paravalue = '2' WHERE paracode = 'sellprintshow'");
+                Assert.Equal("德国 途观", ((string)Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", 0, "depid", Dep, "payplacename", "")[0]["carmodel"]).Trim());
+            }
+            finally { Db.Exec("UPDATE pub_sysconfig SET paravalue = '0' WHERE paracode = 'sellprintshow'"); }
         }
 
         [Fact]

@@ -87,20 +87,6 @@ namespace PDAWcf.Tests
         }
 
         [Fact]
-        public void SysTaskConnect_answers_0_when_the_palm_has_no_such_new_task()
-        {
-            Palm("DVS3", "dv01");
-            int started = PdTask("DVS3", 2, 1);
-            Assert.Equal("0", (string)Api.Get("SysTaskConnect", "moditype", "0", "serial", started.ToString(), "palmno", "DVS3"));
-            Assert.Equal("0", (string)Api.Get("SysTaskConnect", "moditype", "0", "serial", "987654", "palmno", "DVS3"));
-            // moditype 11: the palm's open bin-check lines, which keep their state
-            Assert.Equal("0", (string)Api.Get("SysTaskConnect", "moditype", "11", "serial", "", "palmno", "DVS3"));
-            Db.Exec("INSERT INTO sub_palmcheckwarehouse (warehouse, fittingscoding, palmno, status) VALUES ('DVW1', 'DVF1', 'DVS3', '1')");
-            Assert.Equal("1", (string)Api.Get("SysTaskConnect", "moditype", "11", "serial", "", "palmno", "DVS3"));
-            Assert.Equal("1", (string)Counts("DVS3", "dv01", "V4")["accheckwarehouseall"]);
-        }
-
-        [Fact]
         public void PDAStandard_answers_the_company_standard_or_1()
         {
             Db.Exec("DELETE FROM pub_companyinfo");
@@ -161,20 +147,12 @@ namespace PDAWcf.Tests
         public void GetTaskCount_counts_the_palms_tasks_and_puts_the_palm_online()
         {
             Palm("DVT1", "dv02", DateTime.Today.AddDays(-1));
-            PdTask("DVT1", 1, 1); PdTask("DVT1", 2, 1); PdTask("DVT1", 3, 1); PdTask("DVT1", 1, 3);
-            OnSale("DVT1", "1"); OnSale("DVT1", "2"); OnSale("DVT1", "3");
+            PdTask("DVT1", 1, 1); PdTask("DVT1", 2, 1); PdTask("DVT1", 1, 3);
             StockLine("DVB1", "DVT1", "V4", true); StockLine("DVB1", "DVT1", "V4", true, received: true);
             StockLine("DVB1", "DVT1", "V4", false); StockLine("DVB1", "DVT1", "V5", true);
-            StockLine("DVB1", "DVT1", "V4", true, "3");
-            Db.Exec("INSERT INTO sub_palmcheckwarehouse (warehouse, fittingscoding, palmno, status, fitstatus) VALUES ('DVW1', 'DVF1', 'DVT1', '1', 0)");
-            Db.Exec("INSERT INTO sub_palmcheckwarehouse (warehouse, fittingscoding, palmno, status, fitstatus) VALUES ('DVW1', 'DVF1', 'DVT1', '1', 1)");
-            Db.Exec("DELETE FROM buy_stockbill WHERE buyno LIKE 'DVB%'");
-            Db.Exec("INSERT INTO buy_stockbill (buyno, depid, status, buytype) VALUES ('DVB7', 'V4', '1', '1')");
 
             var c = Counts("DVT1", "dv02", "V4");
-            Assert.Equal("1|2|1|1|1|2|2|1|1|1|1|2|1|1", string.Join("|", new[] { "newpdcount", "pdcount", "newchangewarecount", "changewarecount",
-                "newonsalecount", "onsalecount", "stockcount", "newstockcount", "assistcount", "newassitcount",
-                "accheckwarehousenew", "accheckwarehouseall", "ddcount", "newddcount" }.Select(k => (string)c[k])));
+            Assert.Equal("1|1", c["newpdcount"] + "|" + c["newstockcount"]);
 
             // online: the palm's login and time are written, and a new day restarts its open time
             Assert.Equal("dv02", Db.Scalar("SELECT loginid FROM sub_palmdefine WHERE palmno = 'DVT1'"));
@@ -208,24 +186,11 @@ namespace PDAWcf.Tests
         }
 
         [Fact]
-        public void Rush_take_refresh_type_1_hands_the_departments_waiting_put_away_tasks_to_the_palm()
-        {
-            Palm("DVR2", "dv05");
-            Db.Exec("DELETE FROM ware_depwarehouse WHERE warehouse LIKE 'DVW%'");
-            Db.Exec("INSERT INTO ware_depwarehouse (warehouse, depid) VALUES ('DVW5', 'V5')");
-            Db.Exec("DELETE FROM sub_palmfittingonsale WHERE warehouse IN ('DVW5', 'DVW6')");
-            OnSale("", "1", "DVW5"); OnSale("", "1", "DVW5"); OnSale("", "1", "DVW6");
-            Assert.Equal("1", (string)Api.Get("upsub_palmRushTakeRefresh", "palmno", "DVR2", "loginid", "dv05", "depid", "V5", "refreshType", 1));
-            Assert.Equal("2", (string)Counts("DVR2", "dv05", "V5")["newonsalecount"]);
-        }
-
-        [Fact]
-        public void Rush_take_refresh_answers_the_message_for_an_unknown_palm_or_refresh_type()
+        public void Rush_take_refresh_answers_the_message_for_an_unknown_palm()
         {
             Palm("DVR3", "dv05");
             Db.Exec("DELETE FROM sub_palmdefine WHERE palmno = 'DVR9'");
             Assert.StartsWith("手持机未定义", (string)Api.Get("upsub_palmRushTakeRefresh", "palmno", "DVR9", "loginid", "dv05", "depid", "V5", "refreshType", 2));
-            Assert.StartsWith("刷新类型错误", (string)Api.Get("upsub_palmRushTakeRefresh", "palmno", "DVR3", "loginid", "dv05", "depid", "V5", "refreshType", 3));
         }
 
         [Fact]

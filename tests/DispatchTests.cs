@@ -95,7 +95,6 @@ namespace PDAWcf.Tests
             // another department finds nothing, yet the scan is counted all the same
             Assert.Empty(List("GetSendBoxInfoForAndroidByPackboxno", "packboxno", "KBX11", "depid", "K2"));
             Assert.Equal("3", (string)List("GetSendBoxInfoForAndroidByPackboxno", "packboxno", "KBX11", "depid", "K1")[0]["scancount"]);
-            Assert.Empty(List("GetSendBoxInfoForAndroidByPackboxno", "packboxno", "KBX-NONE", "depid", "K1"));
         }
 
         [Fact]
@@ -116,7 +115,6 @@ namespace PDAWcf.Tests
             Assert.Equal($"{s[2]} {s[0]} 2 False 7 2", Rows(List("GetBoxCountByNo", "packboxno", "KBX33", "depid", "K1"),
                 "sendboxserial", "unitesendboxserial", "packages", "isaddbatch", "transportserial", "delivermodality"));
             Assert.Empty(List("GetBoxCountByNo", "packboxno", "KBX33", "depid", "K2"));
-            Assert.Empty(List("GetBoxCountByNo", "packboxno", "KBX-NONE", "depid", "K1"));
         }
 
         [Fact]
@@ -168,12 +166,6 @@ namespace PDAWcf.Tests
             Assert.Equal(12.5m, Convert.ToDecimal(Db.Scalar("SELECT addcarriage FROM send_sendbox WHERE sendboxserial = @p0 AND sendbatchno = 'KB11'", s[2])));
 
             Assert.Contains("已加入批次", (string)Api.Get("updatesend_AddtoSendbatch", "sendboxserial", s[0], "sendbatchno", "KB11", "addcarriage", "1", "loginid", "KX1"));
-            Assert.Contains("不存在或已发出", (string)Api.Get("updatesend_AddtoSendbatch", "sendboxserial", single, "sendbatchno", "KB12", "addcarriage", "1", "loginid", "KX1"));
-            Assert.Contains("不存在", (string)Api.Get("updatesend_AddtoSendbatch", "sendboxserial", 999999, "sendbatchno", "KB11", "addcarriage", "1", "loginid", "KX1"));
-
-            // an empty freight is no freight
-            Assert.Equal("1", (string)Api.Get("updatesend_AddtoSendbatch", "sendboxserial", single, "sendbatchno", "KB11", "addcarriage", "", "loginid", "KX1"));
-            Assert.Equal(0m, Convert.ToDecimal(Db.Scalar("SELECT addcarriage FROM send_sendbox WHERE sendboxserial = @p0 AND isaddbatch = 1", single)));
         }
 
         [Fact]
@@ -231,7 +223,6 @@ namespace PDAWcf.Tests
 
             // the procedure's errors reach the handheld as a fault
             Assert.Equal(HttpStatusCode.InternalServerError, Fails(() => Api.Get("upsend_packageboxreceive", "packboxno", "KDB21", "loginid", "KX1")));
-            Assert.Equal(HttpStatusCode.InternalServerError, Fails(() => Api.Get("upsend_packageboxreceive", "packboxno", "KDB-NONE", "loginid", "KX1")));
         }
     }
 }

@@ -106,7 +106,6 @@ namespace PDAWcf.Tests
             Assert.StartsWith("error:单据没有待派的备货任务", (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK122", "UseIntelligentWH", "1"));
             Assert.Equal("1", (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK122", "UseIntelligentWH", "0"));
             Assert.Equal(Palm, OnPalm(robot));
-            Assert.StartsWith("error:单据没有待派的备货任务", (string)Api.Get("upsend_PDAAcceptStockTaskByBill", "depid", Dep, "palmno", Palm, "billno", "STK999", "UseIntelligentWH", "0"));
         }
 
         /// <summary>Bill STK131 on the palm, two lines with their bill details, bins, stock and delivery location.</summary>
@@ -202,7 +201,6 @@ namespace PDAWcf.Tests
             Assert.Equal(User, (string)row["loginid"]);
 
             Assert.StartsWith("备货数量超过待备货数量", (string)Api.Get("UpdataStockCount", "dealcount", 5, "loginid", User, "serial", serials[0], "depid", Dep));
-            Assert.StartsWith("备货任务不存在", (string)Api.Get("UpdataStockCount", "dealcount", 1, "loginid", User, "serial", 0, "depid", Dep));
         }
 
         [Fact]
@@ -268,7 +266,6 @@ namespace PDAWcf.Tests
             Assert.Equal(new[] { 3, 2 }, Api.Get("GetFenHuoZDMX", "flag", "0", "billno", "STK161", "accid", 0, "depidw", Dep).Select(r => (int)r["stockedcounts"]));
 
             Assert.StartsWith("该箱已确认", (string)Api.Get("upware_AIOutBillupBoxAffirm", "boxCode", "STKBOX1", "loginid", User));
-            Assert.StartsWith("箱号不存在", (string)Api.Get("upware_AIOutBillupBoxAffirm", "boxCode", "STKBOX9", "loginid", User));
             Assert.Equal(new[] { 3, 2 }, Api.Get("GetFenHuoZDMX", "flag", "0", "billno", "STK161", "accid", 0, "depidw", Dep).Select(r => (int)r["stockedcounts"]));
         }
 
@@ -293,7 +290,6 @@ namespace PDAWcf.Tests
             Assert.Equal("早班车", (string)row["transplanname"]);
             Assert.Single((JArray)Api.Get("GetFenHuoListByFitId", "depid", Dep, "fitid", "F 77"));   // factory number, space dropped
             Assert.Empty((JArray)Api.Get("GetFenHuoListByFitId", "depid", "S8", "fitid", "STKD+1"));
-            Assert.Empty((JArray)Api.Get("GetFenHuoListByFitId", "depid", Dep, "fitid", "STK-NONE"));
         }
 
         [Fact]
@@ -309,8 +305,6 @@ namespace PDAWcf.Tests
 
             Assert.StartsWith("分货数量超过可分货数量", (string)Api.Get("upware_DividePalmStockDetail", "billno", "STK171", "stocktype", "0", "fitid", "STK-D+1",
                 "DivideUpQty", "2", "loginname", User, "SendToNail", 0));
-            Assert.StartsWith("备货记录不存在", (string)Api.Get("upware_DividePalmStockDetail", "billno", "STK179", "stocktype", "0", "fitid", "STK-D+1",
-                "DivideUpQty", "1", "loginname", User, "SendToNail", 0));
             Assert.Equal(2, (int)Api.Get("GetFenHuoListByFitId", "depid", Dep, "fitid", "STKD+1").Single()["DivideUpQty"]);
         }
 

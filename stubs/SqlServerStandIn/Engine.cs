@@ -39,9 +39,9 @@ sealed class Engine
     readonly Dictionary<string, Proc> procs = new(StringComparer.OrdinalIgnoreCase);
     readonly Dictionary<string, SqlType> byName = new(StringComparer.OrdinalIgnoreCase);   // column name -> type where all tables agree
 
-    public Engine(string path)
+    public Engine()
     {
-        conn = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path ?? ":memory:" }.ToString());
+        conn = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = ":memory:" }.ToString());
         conn.Open();
         db = conn.Handle;
     }
@@ -93,7 +93,6 @@ sealed class Engine
             case "RETURN":
                 return st.Count == 1 ? 0 : (int)((long?)SqlType.Int.Coerce(Eval(st.GetRange(1, st.Count - 1), sc)) ?? 0);
             case "RAISERROR": Raise(st, sc, sink); return null;
-            case "PRINT": sink.Info(Str(Eval(st.GetRange(1, st.Count - 1), sc))); return null;
             default: throw new SqlErr($"Incorrect syntax near '{st[0].T}' (statement not supported by the stand-in).", 102);
         }
     }
@@ -358,7 +357,7 @@ sealed class Engine
     {
         var t = Lex(text);
         if (t.Count > 0 && t[^1].Is("GO")) t.RemoveAt(t.Count - 1);
-        if (t.Count < 4 || !t[0].Is("CREATE") && !t[0].Is("ALTER") || !t[1].Is("PROCEDURE") && !t[1].Is("PROC"))
+        if (t.Count < 4 || !t[0].Is("CREATE") || !t[1].Is("PROCEDURE") && !t[1].Is("PROC"))
             throw new SqlErr("a procedure file must start with CREATE PROCEDURE");
         var p = new Proc { Name = t[2].V };
         int i = 3, asAt = i;
@@ -371,7 +370,7 @@ sealed class Engine
             {
                 var prm = new Param { Name = part[0].V }; var rest = part.GetRange(1, part.Count - 1);
                 if (rest.Count > 0 && rest[0].Is("AS")) rest.RemoveAt(0);
-                while (rest.Count > 0 && (rest[^1].Is("OUTPUT") || rest[^1].Is("OUT") || rest[^1].Is("READONLY"))) { prm.Output |= !rest[^1].Is("READONLY"); rest.RemoveAt(rest.Count - 1); }
+                while (rest.Count > 0 && (rest[^1].Is("OUTPUT") || rest[^1].Is("OUT"))) { prm.Output = true; rest.RemoveAt(rest.Count - 1); }
                 int eq = rest.FindIndex(x => x.IsOp("="));
                 if (eq >= 0) { prm.Default = rest.GetRange(eq + 1, rest.Count - eq - 1); rest = rest.GetRange(0, eq); }
                 prm.T = SqlType.Parse(Join(rest)) ?? throw new SqlErr($"unknown type {Join(rest)} of {prm.Name}");
@@ -394,20 +393,17 @@ sealed class Engine
 
     public void LoadSchema(string text)
     {
-        bool fresh = Query("SELECT count(*) FROM sqlite_master", new Scope()).Rows[0][0] is long n && n == 0;
         foreach (var batch in Regex.Split(text, @"^\s*GO\s*;?\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
         {
             var t = Lex(batch);
             if (t.Count == 0) continue;
-            int k = t[0].Is("CREATE") && t.Count > 1 && t[1].Is("OR") ? 3 : 1;   // CREATE OR ALTER
-            if (t[0].Is("CREATE") && t.Count > k && (t[k].Is("FUNCTION")))
+            if (t[0].Is("CREATE") && t.Count > 1 && t[1].Is("FUNCTION"))
             {
                 int tb = t.FindIndex(x => x.Is("TABLE"));
-                if (t[k + 1].V.Equals("f_splitstr", StringComparison.OrdinalIgnoreCase) && tb > 0 && tb + 2 < t.Count && t[tb + 1].K == TK.LP) SplitCol = t[tb + 2].V;
+                if (t[2].V.Equals("f_splitstr", StringComparison.OrdinalIgnoreCase) && tb > 0 && tb + 2 < t.Count && t[tb + 1].K == TK.LP) SplitCol = t[tb + 2].V;
                 continue;
             }
-            if (t[0].Is("CREATE") && t.Count > k && (t[k].Is("PROCEDURE") || t[k].Is("PROC"))) { LoadProc(batch); continue; }
-            bool view = t[0].Is("CREATE") && t.Count > k && t[k].Is("VIEW");
+            bool view = t[0].Is("CREATE") && t.Count > 1 && t[1].Is("VIEW");
             int a = view ? t.FindIndex(x => x.Is("AS")) : -1;
             if (view && t[a + 1].Is("SELECT"))   // types of the view's expression columns (SQLite declares none), for the column-name lookup below
             {
@@ -416,14 +412,12 @@ sealed class Engine
                 foreach (var it in SplitCommas(body, s0, e0))
                     if (Analyze(it, new Scope()) is var (nm, hint, _) && nm != "" && hint != null) viewCols.Add((nm, hint));
             }
-            if (!fresh || t[0].Is("USE")) continue;
             if (t[0].Is("CREATE") && t[1].Is("TABLE")) CreateTable(t);
             else if (view)
             {
-                var o = Lex("CREATE VIEW"); o.AddRange(t.GetRange(k + 1, a - k - 1)); o.Add(new Tok(TK.Ident, "AS")); o.AddRange(Rw(t.GetRange(a + 1, t.Count - a - 1)));
+                var o = Lex("CREATE VIEW"); o.AddRange(t.GetRange(2, a - 2)); o.Add(new Tok(TK.Ident, "AS")); o.AddRange(Rw(t.GetRange(a + 1, t.Count - a - 1)));
                 Query(Join(o), new Scope());
             }
-            else if (t[0].Is("CREATE")) Query(Join(Rw(t.Where(x => !x.Is("CLUSTERED") && !x.Is("NONCLUSTERED")).ToList())), new Scope());
             else Batch(batch, new Scope(), new NullSink(), false);
         }
         // column name -> declared type, where every table and view that has the column agrees

@@ -1,5 +1,5 @@
 // Stand-in for the SQL Server database (a TDS server on SQLite) that this project's code reaches unchanged; not part of the product.
-// Program.cs: command line (--port, --schema, --procs, --db), loads the schema and the procedure stand-ins, serves TDS on 127.0.0.1.
+// Program.cs: command line (--port, --schema, --procs), loads the schema and the procedure stand-ins, serves TDS on 127.0.0.1.
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -10,10 +10,10 @@ var opt = new Dictionary<string, string>();
 for (int i = 0; i + 1 < args.Length; i += 2) opt[args[i].TrimStart('-').ToLowerInvariant()] = args[i + 1];
 if (!opt.TryGetValue("port", out var port))
 {
-    Console.Error.WriteLine("usage: SqlServerStandIn --port N [--schema schema.sql] [--procs dir] [--db file.sqlite]");
+    Console.Error.WriteLine("usage: SqlServerStandIn --port N [--schema schema.sql] [--procs dir]");
     return 2;
 }
-var eng = new Engine(opt.GetValueOrDefault("db"));
+var eng = new Engine();
 try
 {
     if (opt.TryGetValue("schema", out var schema)) eng.LoadSchema(File.ReadAllText(schema));

@@ -259,7 +259,7 @@ static class Sql
     }
 
     public static readonly HashSet<string> StartKw = new(StringComparer.OrdinalIgnoreCase)
-        { "SELECT", "UPDATE", "INSERT", "DELETE", "DECLARE", "SET", "EXEC", "EXECUTE", "IF", "RETURN", "RAISERROR", "PRINT" };
+        { "SELECT", "UPDATE", "INSERT", "DELETE", "DECLARE", "SET", "EXEC", "EXECUTE", "IF", "RETURN", "RAISERROR" };
 
     /// <summary>Splits a batch into statements: at ';' and where a statement keyword starts at top level (T-SQL needs no separator).</summary>
     public static List<List<Tok>> Split(List<Tok> toks)
@@ -329,8 +329,6 @@ static class Sql
             if (t.K == TK.Var && t.V.StartsWith("@@"))
             {
                 if (t.V == "@@rowcount") t = new Tok(TK.Var, "@__rowcount");
-                else if (t.V == "@@identity") { o.AddRange(Lex("last_insert_rowid()")); continue; }
-                else if (t.V is "@@error" or "@@trancount") t = new Tok(TK.Num, "0");
                 else throw new SqlErr($"{t.V} is not supported by the stand-in.", 137);
             }
             o.Add(t);
@@ -348,11 +346,7 @@ static class Sql
             var type = a[0]; string tn = U(type[0].T);
             int? len = type.Count >= 4 && type[2].K == TK.Num ? int.Parse(type[2].T) : null;
             string style = a.Count > 2 ? A(2) : null;
-            string fmt = style switch
-            {
-                "20" or "120" => "%Y-%m-%d %H:%M:%S", "21" or "121" => "%Y-%m-%d %H:%M:%f", "23" => "%Y-%m-%d", "112" => "%Y%m%d",
-                "8" or "108" => "%H:%M:%S", "102" => "%Y.%m.%d", "111" => "%Y/%m/%d", _ => null
-            };
+            string fmt = style is "20" or "120" ? "%Y-%m-%d %H:%M:%S" : null;
             if (fmt != null && tn.Contains("CHAR"))
                 return Lex(len != null ? $"substr(strftime('{fmt}', {A(1)}), 1, {len})" : $"strftime('{fmt}', {A(1)})");
             return Lex($"CAST({A(1)} AS {Join(type)})");
@@ -360,18 +354,8 @@ static class Sql
         if (f == "DATEDIFF")
         {
             string D(int i) => A(i) == "0" ? "'1900-01-01'" : A(i);
-            string Sec(int i) => $"CAST(strftime('%s', {D(i)}) AS INTEGER)";
-            string Part(int i, string p) => $"CAST(strftime('{p}', {D(i)}) AS INTEGER)";
-            return Lex(U(A(0)) switch
-            {
-                "DD" or "D" or "DAY" => $"CAST(julianday(date({D(2)})) - julianday(date({D(1)})) AS INTEGER)",
-                "HH" or "HOUR" => $"({Sec(2)} / 3600 - {Sec(1)} / 3600)",
-                "MI" or "N" or "MINUTE" => $"({Sec(2)} / 60 - {Sec(1)} / 60)",
-                "SS" or "S" or "SECOND" => $"({Sec(2)} - {Sec(1)})",
-                "MM" or "M" or "MONTH" => $"(({Part(2, "%Y")} - {Part(1, "%Y")}) * 12 + {Part(2, "%m")} - {Part(1, "%m")})",
-                "YY" or "YYYY" or "YEAR" => $"({Part(2, "%Y")} - {Part(1, "%Y")})",
-                _ => throw new SqlErr($"DATEDIFF({A(0)}, ...) is not supported by the stand-in.")
-            });
+            if (U(A(0)) != "DD") throw new SqlErr($"DATEDIFF({A(0)}, ...) is not supported by the stand-in.");
+            return Lex($"CAST(julianday(date({D(2)})) - julianday(date({D(1)})) AS INTEGER)");
         }
         // f_splitstr(@s, sep): one row per item, as a derived table
         string cte = "__split" + Interlocked.Increment(ref splitSeq);

@@ -24,7 +24,6 @@ namespace GalreVio
                 // written through upPdaOnLine before the entry is overwritten.
                 if (pdaOnLine.loginid != loginid)
                 {
-                    //下线原来的登录人登录
                     using (PDA_WsDAL.DAL.GetTaskInfo getTaskInfo = new PDA_WsDAL.DAL.GetTaskInfo())
                     {
                         getTaskInfo.upPdaOnLine(pdaOnLine.palmno, loginid);

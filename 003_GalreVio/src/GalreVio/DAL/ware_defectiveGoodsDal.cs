@@ -25,20 +25,17 @@ namespace GalreVio.DAL
         }
 
         /// <summary>
-        /// 新增次品明细，defectiveGoodsHeaderID为0时先新增次品登记；返回次品登记编号（配件、部门或登记不存在时为0）
+        /// 新增次品明细，defectiveGoodsHeaderID为0时先新增次品登记；返回次品登记编号
         /// </summary>
         public int addWare_defectiveGoods(string fitid, string depid, string description, int defectiveGoodsHeaderID, string loginid)
         {
             if (defectiveGoodsHeaderID == 0)
             {
-                db.ExecuteCommand(@"INSERT INTO dbo.ware_defectiveGoodsData (fittingscoding, depid, loginid)
-                                    SELECT f.fittingscoding, d.depid, {2} FROM dbo.fit_fittingsinfo AS f CROSS JOIN dbo.pub_selldep AS d
-                                    WHERE f.fittingscoding = {0} AND d.depid = {1}", fitid, depid, loginid);
+                db.ExecuteCommand("INSERT INTO dbo.ware_defectiveGoodsData (fittingscoding, depid, loginid) VALUES ({0}, {1}, {2})", fitid, depid, loginid);
                 defectiveGoodsHeaderID = db.ExecuteQuery<int>("SELECT ISNULL(MAX(defectiveGoodsHeaderID), 0) FROM dbo.ware_defectiveGoodsData WHERE fittingscoding = {0} AND depid = {1}", fitid, depid).First();
             }
-            int added = db.ExecuteCommand(@"INSERT INTO dbo.ware_defectiveGoodsDetailData (defectiveGoodsHeaderID, description, qty, loginid)
-                                            SELECT defectiveGoodsHeaderID, {1}, 1, {2} FROM dbo.ware_defectiveGoodsData WHERE defectiveGoodsHeaderID = {0}", defectiveGoodsHeaderID, description, loginid);
-            return added > 0 ? defectiveGoodsHeaderID : 0;
+            db.ExecuteCommand("INSERT INTO dbo.ware_defectiveGoodsDetailData (defectiveGoodsHeaderID, description, qty, loginid) VALUES ({0}, {1}, 1, {2})", defectiveGoodsHeaderID, description, loginid);
+            return defectiveGoodsHeaderID;
         }
 
         /// <summary>
@@ -64,12 +61,11 @@ namespace GalreVio.DAL
         }
 
         /// <summary>
-        /// 关联次品明细与上传的图片文件；返回新增的行数（明细不存在时为0）
+        /// 关联次品明细与上传的图片文件；返回新增的行数
         /// </summary>
         public int addDefectiveGoodsImage(int defectiveGoodsDetailID, int fileID, string loginid)
         {
-            return db.ExecuteCommand(@"INSERT INTO dbo.ware_defectiveGoodsImage (defectiveGoodsDetailID, fileID, loginid)
-                                       SELECT defectiveGoodsDetailID, {1}, {2} FROM dbo.ware_defectiveGoodsDetailData WHERE defectiveGoodsDetailID = {0}", defectiveGoodsDetailID, fileID, loginid);
+            return db.ExecuteCommand("INSERT INTO dbo.ware_defectiveGoodsImage (defectiveGoodsDetailID, fileID, loginid) VALUES ({0}, {1}, {2})", defectiveGoodsDetailID, fileID, loginid);
         }
     }
 }

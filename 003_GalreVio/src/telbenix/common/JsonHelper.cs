@@ -177,8 +177,8 @@ namespace telbenix.common
         public static List<T> GetList<T>(DataTable obj) where T : class, new()
         {
             // Each property whose name matches a column receives the cell's ToString(), so DBNull
-            // becomes "". Properties of other types get the cell converted to their type (DBNull
-            // leaves the default). Properties with no matching column keep their defaults.
+            // becomes "". Matched properties must accept a string or SetValue throws. Properties
+            // with no matching column keep their defaults.
             List<T> _ls = new List<T>();
             if (obj != null)
             {
@@ -187,12 +187,8 @@ namespace telbenix.common
                     T model = new T();
                     foreach (PropertyInfo pi in model.GetType().GetProperties())
                     {
-                        if (!dr.Table.Columns.Contains(pi.Name))
-                            continue;
-                        if (pi.PropertyType == typeof(string))
+                        if (dr.Table.Columns.Contains(pi.Name))
                             pi.SetValue(model, dr[pi.Name].ToString(), null);
-                        else if (dr[pi.Name] != DBNull.Value)
-                            pi.SetValue(model, Convert.ChangeType(dr[pi.Name], Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType), null);
                     }
                     _ls.Add(model);
                 }

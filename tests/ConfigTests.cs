@@ -30,8 +30,7 @@ namespace PDAWcf.Tests
         {
             foreach (var call in new[] { "InventoryProving?palmno=P1&checkdcount=", "SaveRemoveCount?palmno=P1&Ismove=yes" })
             {
-                var error = Assert.Throws<WebException>(() => Api.Download(Api.BaseUrl + "/Pelvalio_Android_PDAService.svc/" + call));
-                Assert.Equal(HttpStatusCode.BadRequest, ((HttpWebResponse)error.Response).StatusCode);
+                Assert.Equal(HttpStatusCode.BadRequest, Api.Fails(() => Api.Download(Api.BaseUrl + "/Pelvalio_Android_PDAService.svc/" + call)));
                 Api.Get("GetServerTime");
             }
         }

@@ -14,7 +14,6 @@ namespace PDAWcf.Tests
     // departments "J1", "J2", user "kd1"; stored files are told apart by their ids.
     public class DefectiveImageTests
     {
-        static readonly string BaseUrl = Environment.GetEnvironmentVariable("PDA_BASE_URL") ?? "http://127.0.0.1:8080";
         const string Upload = "PDA_Android_UpLoadImage.svc/";
 
         static readonly Color Red = Color.FromArgb(200, 10, 20), Green = Color.FromArgb(10, 200, 30);
@@ -49,7 +48,7 @@ namespace PDAWcf.Tests
 
         static string Url(int fileId)
         {
-            return BaseUrl + "/FitImage/" + fileId + ".png";
+            return Api.BaseUrl + "/FitImage/" + fileId + ".png";
         }
 
         static void Part(string code, string depid = "J1")
@@ -175,7 +174,7 @@ namespace PDAWcf.Tests
             Assert.Equal(2, Images(r[1]).Length);
             // a link to a file that is not stored answers the bare image address
             Db.Exec("INSERT INTO ware_defectiveGoodsImage (defectiveGoodsDetailID, fileID) VALUES (@p0, 999999)", r[1]);
-            Assert.Contains(BaseUrl, Images(r[1]));
+            Assert.Contains(Api.BaseUrl, Images(r[1]));
             Assert.Empty(Images(999999));
         }
 

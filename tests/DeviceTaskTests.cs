@@ -63,7 +63,7 @@ namespace PDAWcf.Tests
         {
             var reply = Api.Get("GetPdaVersion").Select(v => (string)v).ToArray();
             Assert.Equal("1.0.0", reply[0]);
-            Assert.Equal((Environment.GetEnvironmentVariable("PDA_BASE_URL") ?? "http://127.0.0.1:8080") + "/PDA.apk", reply[1]);
+            Assert.Equal(Api.BaseUrl + "/PDA.apk", reply[1]);
         }
 
         [Fact]

@@ -11,8 +11,6 @@ namespace PDAWcf.Tests
     // transports 9710x, customer accounts 9710x, user "KX1".
     public class DispatchTests
     {
-        static readonly string BaseUrl = Environment.GetEnvironmentVariable("PDA_BASE_URL") ?? "http://127.0.0.1:8080";
-
         // a send_sendbox row (shipment); returns its sendboxserial
         static int Shipment(string accname, int packages, int? transerial = null, int unite = 0, string depid = "K1")
         {
@@ -54,16 +52,10 @@ namespace PDAWcf.Tests
             return string.Join(";", rows.Select(r => string.Join(" ", fields.Select(f => (string)r[f]))));
         }
 
-        static HttpStatusCode Fails(Action call)
-        {
-            var e = Assert.Throws<WebException>(call);
-            return ((HttpWebResponse)e.Response).StatusCode;
-        }
-
         static void UpdateBoxCount(string packboxno)
         {
             using (var web = new WebClient())
-                Assert.Equal("", web.DownloadString(BaseUrl + "/Pelvalio_Android_PDAService.svc/UpdateBoxCountByNo" + (packboxno == null ? "" : "?packboxno=" + packboxno)));
+                Assert.Equal("", web.DownloadString(Api.BaseUrl + "/Pelvalio_Android_PDAService.svc/UpdateBoxCountByNo" + (packboxno == null ? "" : "?packboxno=" + packboxno)));
         }
 
         [Fact]
@@ -151,7 +143,7 @@ namespace PDAWcf.Tests
             UpdateBoxCount("KBX-NONE");
             Assert.Equal("KBX61 2;KBX62 0", Rows(List("GetBoxCountByNoCheck", "unitesendboxserial", "0", "sendboxserial", s), "packboxno", "scancount"));
             // without a box number the statement lacks its parameter
-            Assert.Equal(HttpStatusCode.InternalServerError, Fails(() => UpdateBoxCount(null)));
+            Assert.Equal(HttpStatusCode.InternalServerError, Api.Fails(() => UpdateBoxCount(null)));
         }
 
         [Fact]
@@ -222,7 +214,7 @@ namespace PDAWcf.Tests
             Assert.Equal("KX1", Db.Scalar("SELECT receiver FROM send_packagebox WHERE packboxno = 'KDB21'"));
 
             // the procedure's errors reach the handheld as a fault
-            Assert.Equal(HttpStatusCode.InternalServerError, Fails(() => Api.Get("upsend_packageboxreceive", "packboxno", "KDB21", "loginid", "KX1")));
+            Assert.Equal(HttpStatusCode.InternalServerError, Api.Fails(() => Api.Get("upsend_packageboxreceive", "packboxno", "KDB21", "loginid", "KX1")));
         }
     }
 }

@@ -38,6 +38,13 @@ namespace PDAWcf.Tests
             }
         }
 
+        /// <summary>The HTTP status of a call that fails.</summary>
+        public static HttpStatusCode Fails(Action call)
+        {
+            var e = Xunit.Assert.Throws<WebException>(call);
+            return ((HttpWebResponse)e.Response).StatusCode;
+        }
+
         public static byte[] Download(string url)
         {
             using (var web = new WebClient())

@@ -28,8 +28,7 @@ namespace PDAWcf
         public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
         {
             endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
-            if (!endpointDispatcher.ChannelDispatcher.ErrorHandlers.Contains(this))
-                endpointDispatcher.ChannelDispatcher.ErrorHandlers.Add(this);
+            endpointDispatcher.ChannelDispatcher.ErrorHandlers.Add(this);
         }
 
         // Mono calls HandleError before ProvideFault only for an error outside the operation (the

@@ -29,7 +29,7 @@ namespace PDAWcf.Tests
                 "pub_selldep|depid IN ('H9', 'H8')",
                 "pub_selldepconfig|depid IN ('H9', 'H8')",
                 "pub_sysconfig|paracode IN ('otherdepsend', 'FitBarPrintType')",
-                "pub_datacontent|datavalue LIKE 'SHP%' OR (datacode = 'sendway' AND datavalue = '99')",
+                "pub_datacontent|datavalue LIKE 'SHP%' OR datacode = 'sendway' AND datavalue IN ('01', '02')",
                 "send_transportplan|transportserial = 9909",
                 "send_transportinfo|transerial = 9909",
                 "client_info|accid = 9909",
@@ -39,7 +39,7 @@ namespace PDAWcf.Tests
             Db.Exec("INSERT INTO send_transportplan (transportserial, transplanname, transerial, signareaname) VALUES (9909, N'晚班车', 9909, N'南城')");
             Db.Exec("INSERT INTO send_transportinfo (transerial, sendware) VALUES (9909, N'三号仓')");
             Db.Exec("INSERT INTO hr_loginuser (loginid, loginname) VALUES ('shp1', N'开单员'), ('shp2', N'带班员')");
-            Db.Exec("INSERT INTO pub_datacontent (datacode, datavalue, dataname) VALUES ('brandclass', 'SHPB', N'博世'), ('sendway', '99', N'快递')");
+            Db.Exec("INSERT INTO pub_datacontent (datacode, datavalue, dataname) VALUES ('brandclass', 'SHPB', N'博世'), ('sendway', '01', N'快递'), ('sendway', '02', N'物流')");
             Part("SHP-A", "SHPA"); Part("SHP-B", "SHPB");
         }
 
@@ -324,7 +324,7 @@ namespace PDAWcf.Tests
             Bill("SHP1"); Line("SHP1", 990101, "SHP-A", 3, 3, 3);
             Box("H9B5"); Packed("H9B5", "SHP1", 990101, 3);
             Db.Exec("INSERT INTO send_sendbox (depidw, accname, transportserial, transerial, billway, snrc, billsum, adjust, packagepayer, packfeesum, handlingpayer, handlingcharge, sendway, amountinsured, ADDRESS) " +
-                    "VALUES ('H9', N'Acme', 9909, 9909, '2', 0, 100, -5, 0, 10, 1, 3, '99', 50, N'送货地址')");
+                    "VALUES ('H9', N'Acme', 9909, 9909, '2', 0, 100, -5, 0, 10, 1, 3, '01', 50, N'送货地址')");
             int serial = Convert.ToInt32(Db.Scalar("SELECT MAX(sendboxserial) FROM send_sendbox WHERE depidw = 'H9'"));
             Db.Exec("INSERT INTO sale_selledbill (sendboxserial, accname, biller, buyer, telephone, remark) VALUES (@p0, N'Acme', 'shp1', N'李四', '139', N'已发')", serial);
             Box("H9B6", sendbox: serial);
@@ -345,10 +345,12 @@ namespace PDAWcf.Tests
             Assert.Equal(new[] { "H9B6", "李四", "3", "105", "50.00", "已发" }, Fields(Print(serial, 0), "erwm", "shr", "shjs", "dsje", "bjje", "kdbz"));
             Db.Exec("UPDATE send_sendbox SET billway = '1' WHERE sendboxserial = @p0", serial);
             Assert.Equal("挂账快递", (string)Print(serial, 0)["dsje"]);
+            Db.Exec("UPDATE send_sendbox SET billway = '0' WHERE sendboxserial = @p0", serial);
+            Assert.Equal("现销快递", (string)Print(serial, 0)["dsje"]);
 
             // the send record that upsend_WareStockUpBySellbill makes for a bill on account
-            Db.Exec("UPDATE sale_sellbill SET delivermodality = '99' WHERE billno = 'SHP1'");
-            Assert.Equal("挂账快递", (string)Print(int.Parse((string)Ship("SHP1")["result"]), 0)["dsje"]);
+            Db.Exec("UPDATE sale_sellbill SET delivermodality = '02' WHERE billno = 'SHP1'");
+            Assert.Equal("挂账物流", (string)Print(int.Parse((string)Ship("SHP1")["result"]), 0)["dsje"]);
         }
 
         [Fact]

@@ -331,11 +331,23 @@ static class Sql
                 if (t.V == "@@rowcount") t = new Tok(TK.Var, "@__rowcount");
                 else throw new SqlErr($"{t.V} is not supported by the stand-in.", 137);
             }
+            if (t.K == TK.Op && t.T is "=" or "<>" or "!=" or "<" or ">" or "<=" or ">=" && i + 1 < s.Count && s[i + 1].K == TK.Num && !s[i + 1].T.StartsWith('X')) NumberColumn(o);
             o.Add(t);
         }
         if (limits.Remove(depth, out var last)) { o.Add(Id("LIMIT")); o.AddRange(last); }
         Concat(o);
         return o;
+    }
+
+    static readonly HashSet<string> CondStart = new(StringComparer.OrdinalIgnoreCase) { "WHERE", "AND", "OR", "ON", "WHEN", "NOT", "HAVING" };
+
+    /// <summary>column compared with a number literal: SQL Server converts a text column to a number there, so the column is cast to NUMERIC.</summary>
+    static void NumberColumn(List<Tok> o)
+    {
+        int n = o.Count > 3 && o[^2].K == TK.Dot && o[^3].IsName ? 3 : 1;
+        if (o.Count <= n || !o[^1].IsName || NotOperand.Contains(o[^1].T) || !(o[^(n + 1)].K == TK.LP || (o[^(n + 1)].K == TK.Ident && CondStart.Contains(o[^(n + 1)].T)))) return;
+        var col = o.GetRange(o.Count - n, n); o.RemoveRange(o.Count - n, n);
+        o.AddRange(Lex("CAST(")); o.AddRange(col); o.AddRange(Lex("AS NUMERIC)"));
     }
 
     static List<Tok> Func(string f, List<List<Tok>> a)

@@ -5,7 +5,7 @@ using Xunit;
 namespace PDAWcf.Tests
 {
     // Bin moves, part look-up, put-away and warehouse assist. Rows of this class: parts "BM…",
-    // palms "BM…", login "BM01", stores "BM"/"BN" (GetKuCunNum reads store "01").
+    // palms "BM…", login "BM01", stores "BM"/"BN", "01".
     public class BinMoveTests
     {
         const string PutAway = "Pelvalio_PutAway_PDAService";
@@ -195,6 +195,10 @@ namespace PDAWcf.Tests
             Assert.Equal(1, (int)Api.Get("GetKuCunNum", "depid", "01", "fittingscoding", "BMK1"));
             Assert.Equal(0, (int)Api.Get("GetKuCunNum", "depid", "01", "fittingscoding", "BMK2"));
             Assert.Equal(0, (int)Api.Get("GetKuCunNum", "depid", "01", "fittingscoding", "BMK-none"));
+            // the stock of the store asked for
+            Db.Exec("INSERT INTO fit_fitdepware (fittingscoding, depid, warehouse, wareamount) VALUES ('BMK2', 'BN', 'K-3', 1)");
+            Assert.Equal(1, (int)Api.Get("GetKuCunNum", "depid", "BN", "fittingscoding", "BMK2"));
+            Assert.Equal(0, (int)Api.Get("GetKuCunNum", "depid", "BN", "fittingscoding", "BMK1"));
         }
 
         [Fact]
@@ -265,18 +269,22 @@ namespace PDAWcf.Tests
             string error = (string)Api.Svc(PutAway, "UpdataCountOnsaleAndSave", "serial", 999999, "dealcount", 1, "palmno", "BMP9", "loginid", "BM01");
             Assert.NotEqual("1", error);
             Assert.NotEmpty(error);
+            // a count above what is left: the count is refused, and the task is not finished
+            int other = OnSale("BMP9", "BMX1", "W-1", "1", "2", 2, 4);
+            Assert.NotEqual("1", (string)Api.Svc(PutAway, "UpdataCountOnsaleAndSave", "serial", other, "dealcount", 9, "palmno", "BMP9", "loginid", "BM01"));
+            Assert.Null(OnSaleValue("overtime", other));
         }
 
         [Fact]
-        public void SavaOnsale_finishes_each_task_of_the_list_and_skips_failures()
+        public void SavaOnsale_finishes_each_task_of_the_list_and_answers_a_failure()
         {
             Part("BMY1"); Part("BMY2");
             int one = OnSale("BMP10", "BMY1", "W-1", "1", "2", 1, 4);
             int two = OnSale("BMP10", "BMY2", "W-1", "1", "2", 2, 4);
             Db.Exec("UPDATE sub_palmfittingonsale SET dealcount = 2 WHERE serial = @p0 OR serial = @p1", one, two);
 
-            // an unknown serial in the list is logged and skipped
-            Assert.Equal("1", (string)Api.Svc(PutAway, "SavaOnsale", "serial", one + "/999999/" + two + "/"));
+            // an unknown serial in the list is skipped, and its failure is the answer
+            Assert.NotEqual("1", (string)Api.Svc(PutAway, "SavaOnsale", "serial", one + "/999999/" + two + "/"));
 
             Assert.Equal(2, OnSaleValue("sumdealcount", one));
             Assert.Equal(2, OnSaleValue("sumdealcount", two));

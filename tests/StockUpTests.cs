@@ -125,6 +125,9 @@ namespace PDAWcf.Tests
         public void GetTakeBillandStockData_lists_the_PDA_lines_and_marks_them_received()
         {
             var serials = TwoLinesOnPalm();
+            // another delivery location: nothing is listed, and nothing is marked received
+            Assert.Empty((JArray)Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", 1, "depid", Dep, "payplacename", "A9"));
+            Assert.Equal(0, Convert.ToInt32(Db.Scalar("SELECT count(*) FROM sub_palmstockdetailtemp WHERE billno = 'STK131' AND PdaRecvTask = 1")));
             var list = (JArray)Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", 1, "depid", Dep, "payplacename", "");
             Assert.Equal(new[] { "W-STK-A", "W-STK-B" }, list.Select(r => (string)r["warehouse"]));
             var row = list[1];
@@ -138,7 +141,6 @@ namespace PDAWcf.Tests
             Assert.Equal("0", (string)list[0]["wareamount"]);          // no stock row
             Assert.Equal(2, Convert.ToInt32(Db.Scalar("SELECT count(*) FROM sub_palmstockdetailtemp WHERE billno = 'STK131' AND PdaRecvTask = 1")));
 
-            Assert.Empty((JArray)Api.Get("GetTakeBillandStockData", "palmno", Palm, "OrderType", 1, "depid", Dep, "payplacename", "A9"));
             Assert.Empty((JArray)Api.Get("GetTakeBillandStockData", "palmno", "STK9", "OrderType", 1, "depid", Dep, "payplacename", ""));
         }
 

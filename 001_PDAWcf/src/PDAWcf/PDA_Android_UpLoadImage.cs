@@ -60,7 +60,7 @@ namespace PDAWcf
             {
                 System.IO.Directory.CreateDirectory(fileUrl);
             }
-            string tempFileName = System.DateTime.Now.ToString("yyyyMMddhhmmss.") + ImageType;
+            string tempFileName = System.DateTime.Now.ToString("yyyyMMddHHmmss.") + ImageType;
             string filepath = fileUrl + "//" + tempFileName;
             string result;
             if (!System.IO.File.Exists(filepath))
@@ -226,12 +226,13 @@ namespace PDAWcf
 
             using (var dataStream = new System.IO.MemoryStream(imgByte))
             {
-                //获取图片流  
-                var img = new System.Drawing.Bitmap(dataStream);
-
                 try
                 {
-                    img.Save(System.AppDomain.CurrentDomain.BaseDirectory + filePath);
+                    //获取图片流  
+                    using (var img = new System.Drawing.Bitmap(dataStream))
+                    {
+                        img.Save(System.AppDomain.CurrentDomain.BaseDirectory + filePath);
+                    }
                 }
                 catch (Exception exception)
                 {

@@ -609,8 +609,9 @@ namespace PDAWcf
                 }
                 return true;
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                PELVALIO.WCF.Service.LogMsg.Log("[SaveTaskCheckWareHouse] ERROR=" + ex.Message);
                 return false;
             }
 
@@ -1631,11 +1632,12 @@ namespace PDAWcf
 
         public byte[] StreamToBytes(System.IO.Stream stream)
         {
-            byte[] bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, bytes.Length);
-            // 设置当前流的位置为流的开始
-            stream.Seek(0, System.IO.SeekOrigin.Begin);
-            return bytes;
+            // 读到流的末尾：请求流不能定位，也没有长度
+            using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
+            {
+                stream.CopyTo(ms);
+                return ms.ToArray();
+            }
         }
 
 

@@ -118,7 +118,11 @@ namespace PDAWcf
                     loginid = loginid
                 }.ToJson());
                 PDA_WsDAL.DAL.StoragerackInfo storageInfo = new StoragerackInfo();
-                storageInfo.UpdataCountOnsale(serial, dealcount, palmno, loginid);
+                string result = storageInfo.UpdataCountOnsale(serial, dealcount, palmno, loginid);
+                if (result != "1")
+                {
+                    return result;
+                }
                 storageInfo.SavaOnsale(serial);
                 return "1";
             }
@@ -143,6 +147,7 @@ namespace PDAWcf
                 }.ToJson());
                 PDA_WsDAL.DAL.StoragerackInfo storageInfo = new StoragerackInfo();
                 string[] arr = serial.Split('/');
+                string result = "1";
                 for (int i = 0; i < arr.Length; i++)
                 {
                     if (arr[i] != "")
@@ -154,10 +159,11 @@ namespace PDAWcf
                         catch (Exception ex)
                         {
                             PELVALIO.WCF.Service.LogMsg.Log("[SavaOnsale]-SavaOnsale-serial:" + arr[i] + " ERROR:" + ex.Message);
+                            result = ex.Message;
                         }
                     }
                 }
-                return "1";
+                return result;
             }
             catch (Exception ex)
             {

@@ -7,57 +7,62 @@ using telbenix.common;
 namespace GalreVio
 {
     /// <summary>
-    /// This list is static and is shared by request threads and both background loops.
+    /// This list is static and is shared by request threads and both background loops, which
+    /// use it under plLock.
     /// </summary>
     public class pdaCacheDal
     {
         //存储pda在线
         private static List<pdaOnline> plOnlinePDA;
+        private static readonly object plLock = new object();
         public static void add(string palmno, string loginid, string depid,string version)
         {
-            if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
-            // There is at most one entry per palmno.
-            var pdaOnLine = plOnlinePDA.Where(f => f.palmno == palmno).FirstOrDefault();
-            if (pdaOnLine != null)
+            lock (plLock)
             {
-                // When a different operator logs in on the same device, the new operator is
-                // written through upPdaOnLine before the entry is overwritten.
-                if (pdaOnLine.loginid != loginid)
+                if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
+                // There is at most one entry per palmno.
+                var pdaOnLine = plOnlinePDA.Where(f => f.palmno == palmno).FirstOrDefault();
+                if (pdaOnLine != null)
                 {
+                    // When a different operator logs in on the same device, the new operator is
+                    // written through upPdaOnLine before the entry is overwritten.
+                    if (pdaOnLine.loginid != loginid)
+                    {
+                        using (PDA_WsDAL.DAL.GetTaskInfo getTaskInfo = new PDA_WsDAL.DAL.GetTaskInfo())
+                        {
+                            getTaskInfo.upPdaOnLine(pdaOnLine.palmno, loginid);
+                        }
+                    }
+                    pdaOnLine.loginid = loginid;
+                    pdaOnLine.depid = depid;
+                    pdaOnLine.version = version;
+                    // Refreshing the time keeps the entry out of the idle sweep.
+                    pdaOnLine.time = DateTime.Now;
+                }
+                else
+                {
+                    pdaOnLine = new pdaOnline()
+                    {
+                        palmno = palmno,
+                        loginid = loginid,
+                        depid = depid,
+                        version=version,
+                        time = DateTime.Now
+                    };
+
+                    plOnlinePDA.Add(pdaOnLine);
+
+                    //记录日志
                     using (PDA_WsDAL.DAL.GetTaskInfo getTaskInfo = new PDA_WsDAL.DAL.GetTaskInfo())
                     {
-                        getTaskInfo.upPdaOnLine(pdaOnLine.palmno, loginid);
+                        getTaskInfo.upPdaOnLine(pdaOnLine.palmno, pdaOnLine.loginid);
                     }
                 }
-                pdaOnLine.loginid = loginid;
-                pdaOnLine.depid = depid;
-                pdaOnLine.version = version;
-                // Refreshing the time keeps the entry out of the idle sweep.
-                pdaOnLine.time = DateTime.Now;
-            }
-            else
-            {
-                pdaOnLine = new pdaOnline()
+                // This only logs during hours 21 to 23.
+                if (DateTime.Now.Hour > 20)
                 {
-                    palmno = palmno,
-                    loginid = loginid,
-                    depid = depid,
-                    version=version,
-                    time = DateTime.Now
-                };
-
-                plOnlinePDA.Add(pdaOnLine);
-
-                //记录日志
-                using (PDA_WsDAL.DAL.GetTaskInfo getTaskInfo = new PDA_WsDAL.DAL.GetTaskInfo())
-                {
-                    getTaskInfo.upPdaOnLine(pdaOnLine.palmno, pdaOnLine.loginid);
+                    PELVALIO.WCF.Service.LogMsg.Log("OnLine[add]pdaOnline=" + pdaOnLine.ToJson());
                 }
-            }
-            // This only logs during hours 21 to 23.
-            if (DateTime.Now.Hour > 20)
-            {
-                PELVALIO.WCF.Service.LogMsg.Log("OnLine[add]pdaOnline=" + pdaOnLine.ToJson());
             }
         }
 
@@ -80,8 +85,8 @@ namespace GalreVio
 
         public static void clearUserListThreadEnd()
         {
-            if (staThread != null) staThread = null;
-            if (staThreadUpdate != null) staThreadUpdate = null;
+            if (staThread != null) { staThread.Abort(); staThread = null; }
+            if (staThreadUpdate != null) { staThreadUpdate.Abort(); staThreadUpdate = null; }
 
         }
 
@@ -89,10 +94,13 @@ namespace GalreVio
         {
             while (true)
             {
-                if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
-                // Entries idle for more than 10 minutes are removed. Because the sweep runs only
-                // every 10 minutes, an idle entry can stay for almost 20 minutes.
-                plOnlinePDA.RemoveAll(preducate);
+                lock (plLock)
+                {
+                    if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
+                    // Entries idle for more than 10 minutes are removed. Because the sweep runs
+                    // only every 10 minutes, an idle entry can stay for almost 20 minutes.
+                    plOnlinePDA.RemoveAll(preducate);
+                }
 
                 Thread.Sleep(600000);//10分钟执行
             }
@@ -102,13 +110,16 @@ namespace GalreVio
         {
             while (true)
             {
-                if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
                 string str="";
-                foreach (var mod in plOnlinePDA)
+                lock (plLock)
                 {
-                    // This builds palmno values separated by commas with a trailing comma, e.g.
-                    // "A1,B2,". An empty list sends "".
-                    str += mod.palmno + ",";
+                    if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
+                    foreach (var mod in plOnlinePDA)
+                    {
+                        // This builds palmno values separated by commas with a trailing comma, e.g.
+                        // "A1,B2,". An empty list sends "".
+                        str += mod.palmno + ",";
+                    }
                 }
                 using (PDA_WsDAL.DAL.GetTaskInfo getTaskInfo = new PDA_WsDAL.DAL.GetTaskInfo())
                 {

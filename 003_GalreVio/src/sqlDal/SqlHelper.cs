@@ -50,10 +50,6 @@ namespace sqlDal
                 bulkCopy.WriteToServer(dt);
                 bulkCopy.Close();
             }
-            // The connection is closed after the copy whatever its state was before, so a
-            // connection opened with Open() is closed here as well.
-            sqlConn.Close();
-
             if (sqlConnPreState == ConnectionState.Closed && sqlConn.State != ConnectionState.Closed)
             {
                 sqlConn.Close();
@@ -174,18 +170,20 @@ namespace sqlDal
         {
             // Built from the connection string, this bulk copy opens its own connection,
             // independent of sqlConn and its state.
-            SqlBulkCopy sqlBC = new SqlBulkCopy(sqlConn.ConnectionString);
-            sqlBC.DestinationTableName = strTbName;
-            // A null or empty table writes nothing, and no error is raised.
-            if (dt != null && dt.Rows.Count != 0)
+            using (SqlBulkCopy sqlBC = new SqlBulkCopy(sqlConn.ConnectionString))
             {
-                foreach (DataColumn dc in dt.Columns)
+                sqlBC.DestinationTableName = strTbName;
+                // A null or empty table writes nothing, and no error is raised.
+                if (dt != null && dt.Rows.Count != 0)
                 {
-                    sqlBC.ColumnMappings.Add(dc.ColumnName, dc.ColumnName);
+                    foreach (DataColumn dc in dt.Columns)
+                    {
+                        sqlBC.ColumnMappings.Add(dc.ColumnName, dc.ColumnName);
+                    }
+                    sqlBC.WriteToServer(dt);
                 }
-                sqlBC.WriteToServer(dt);
+                sqlBC.Close();
             }
-            sqlBC.Close();
         }
 
 
@@ -219,9 +217,6 @@ namespace sqlDal
 
                 SqlDataAdapter sda = new SqlDataAdapter(cmd);
                 sda.Fill(ds);
-                // Closing here also closes a connection the caller opened with Open(), whatever
-                // sqlConnPreState says.
-                sqlConn.Close();
             }
             catch (Exception ex)
             {
@@ -315,7 +310,6 @@ namespace sqlDal
                 // A SqlParameter can belong to only one command at a time. Clearing here lets the
                 // caller reuse the same parameter objects in a later call.
                 cmd.Parameters.Clear();
-                sqlConn.Close();
             }
             catch (Exception ex)
             {
@@ -412,43 +406,45 @@ namespace sqlDal
             // This static batch always reads the "SqlServer" app setting. It ignores any instance
             // connection string and PDAWcf.DecodeSql.sqlConnect.
             string connectionstring = ConfigurationSettings.AppSettings["SqlServer"];
-            SqlConnection conn = new SqlConnection(connectionstring);
-
-            if (conn.State == ConnectionState.Closed)
-            {
-                conn.Open();
-            }
-            // Every item runs in one transaction. If any command throws, Commit is never reached
-            // and disposing the transaction rolls back the whole batch.
-            using (SqlTransaction trans = conn.BeginTransaction())
+            using (SqlConnection conn = new SqlConnection(connectionstring))
             {
 
-
-                foreach (T t in pl)
+                if (conn.State == ConnectionState.Closed)
+                {
+                    conn.Open();
+                }
+                // Every item runs in one transaction. If any command throws, Commit is never reached
+                // and disposing the transaction rolls back the whole batch.
+                using (SqlTransaction trans = conn.BeginTransaction())
                 {
 
-                    using (SqlCommand cmd = conn.CreateCommand())
+
+                    foreach (T t in pl)
                     {
-                        cmd.Transaction = trans;
-                        cmd.CommandText = commandtext;
 
-                        // Null items are skipped, so they leave no row and raise no error.
-                        if (t != null)
+                        using (SqlCommand cmd = conn.CreateCommand())
                         {
-                            foreach (var item in GetParam(t))
+                            cmd.Transaction = trans;
+                            cmd.CommandText = commandtext;
+
+                            // Null items are skipped, so they leave no row and raise no error.
+                            if (t != null)
                             {
-                                cmd.Parameters.Add(item);
+                                foreach (var item in GetParam(t))
+                                {
+                                    cmd.Parameters.Add(item);
+                                }
+                                cmd.ExecuteNonQuery();
                             }
-                            cmd.ExecuteNonQuery();
+
+
                         }
-
-
                     }
-                }
-                trans.Commit();
+                    trans.Commit();
 
+                }
+                conn.Close();
             }
-            conn.Close();
         }
 
         /// <summary>
@@ -480,14 +476,14 @@ namespace sqlDal
             try
             {
                 //连接字符串
-                string connectionString = "server = ;database = ;uid = ;pwd = ;Connec Timeout = 60 ";
+                string connectionString = sqlConnString;
                 //获取适配器
                 SqlDataAdapter adapter = new SqlDataAdapter();
 
                 //连接数据库
                 SqlConnection conn = new SqlConnection(connectionString);
                 //连接选择
-                SqlCommand cmd = new SqlCommand("select * from strTblName", conn);
+                SqlCommand cmd = new SqlCommand("select * from " + strTblName, conn);
                 adapter.SelectCommand = cmd;
 
                 //SQL语句
@@ -519,6 +515,7 @@ namespace sqlDal
                             Console.WriteLine("回滚失败! 异常类型: " + exn.GetType());
                         }
                     }
+                    throw;
                 }
                 finally   //这部分代码不管程序是否正确执行都会执行到
                 {
@@ -567,17 +564,15 @@ namespace sqlDal
                 try
                 {
                     SqlDataAdapter sda = new SqlDataAdapter(cmd);
-                    // The adapter runs the command during Fill, so reading happens after this
-                    // commit.
-                    tran.Commit();
+                    // The adapter runs the command during Fill, so the commit comes after it.
                     sda.Fill(ds);
+                    tran.Commit();
                 }
                 catch (System.Exception ex)
                 {
                     tran.Rollback();
                     throw;
                 }
-                sqlConn.Close();
 
             }
             catch (Exception ex)
@@ -637,7 +632,6 @@ namespace sqlDal
                     throw ex;
                 }
                 cmd.Parameters.Clear();
-                sqlConn.Close();
             }
             catch (Exception ex)
             {

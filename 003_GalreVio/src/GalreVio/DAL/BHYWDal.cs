@@ -27,8 +27,8 @@ namespace GalreVio.DAL
             }
             catch (Exception)
             {
-                // Failures yield an empty list, indistinguishable from a box code with no rows.
-                return new List<BHYWData>();
+                // A failure reaches the caller, so it is not taken for a box code with no rows.
+                throw;
             }
         }
 

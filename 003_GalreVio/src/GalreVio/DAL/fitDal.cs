@@ -17,7 +17,7 @@ namespace GalreVio.DAL
         public string GetErpFitId(string fitid)
         {
             fitid = fitid.Replace("-", "").Replace(" ", "");
-            string sql = " SELECT fittingscoding FROM dbo.fit_fittingsinfo WHERE fittingscoding = {0} OR originalparts = {0} AND valid=1 ";
+            string sql = " SELECT fittingscoding FROM dbo.fit_fittingsinfo WHERE (fittingscoding = {0} OR originalparts = {0}) AND valid=1 ";
             return db.ExecuteQuery<string>(sql, fitid).FirstOrDefault();
         }
     }

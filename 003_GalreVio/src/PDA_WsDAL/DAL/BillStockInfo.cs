@@ -297,9 +297,10 @@ namespace PDA_WsDAL.DAL
                 Param("@palmno", palmno),
                 Param("@depid", depid),
                 Param("@payplacename", payplacename)};
-            // The UPDATE runs after the SELECT in the same batch, so the rows just returned are
-            // marked as received; GetTakeBillandStockBillno lists only those marked rows.
-            return sqldb.Query(sql + " UPDATE sub_palmstockdetailtemp SET PdaRecvTask=1 WHERE finish=1 AND palmno=@palmno AND PdaRecvTask=0 AND depidw=@depid AND ( deliverylocation <> '' ) AND (stocktype <> '3') ", parameters);
+            // The UPDATE runs after the SELECT in the same batch and takes its location filter, so
+            // the rows just returned are marked as received; GetTakeBillandStockBillno lists only
+            // those marked rows.
+            return sqldb.Query(sql + " UPDATE a SET PdaRecvTask=1 FROM sub_palmstockdetailtemp AS a INNER JOIN sale_sellbill AS c ON a.billno = c.billno WHERE a.finish=1 AND a.palmno=@palmno AND a.PdaRecvTask=0 AND a.depidw=@depid AND ( a.deliverylocation <> '' ) AND (a.stocktype <> '3') " + where, parameters);
         }
         /// <summary>
         /// 显示指定工作号下等待配货的单据清单

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using sqlDal;
 using System.Data.SqlClient;
 
@@ -46,6 +47,9 @@ namespace PDA_WsDAL.DAL
         public DataSet GetCGDH(string depid, string accidStr, string PDACheckDirectUpRack,string checker)
         {
             accidStr += "-1";
+            // each supplier of the list is a parameter: @accid0, @accid1, ...
+            string[] accids = accidStr.Split(',');
+            string accidIn = string.Join(",", accids.Select((a, i) => "@accid" + i));
 
             string sql = "";
             if (PDACheckDirectUpRack == "0")
@@ -68,7 +72,7 @@ namespace PDA_WsDAL.DAL
                         WHERE   ( depid = @depid )
                                 AND ( status <> '0' )
                                 AND ( buytype <> '7' )
-                                AND accid IN ( " + accidStr + @" )
+                                AND accid IN ( " + accidIn + @" )
                         GROUP BY a.buyno ,
                                 a.accname , --供货商名称
                                 a.indenture, --客户单号
@@ -96,7 +100,7 @@ namespace PDA_WsDAL.DAL
                             WHERE (depid = @depid)
                                   AND (status <> '0')
                                   AND (buytype <> '7')
-                                  AND accid IN ( " + accidStr + @" )
+                                  AND accid IN ( " + accidIn + @" )
                             GROUP BY a.buyno,
                                      a.accname, --供货商名称
                                      a.indenture --客户单号 ";
@@ -106,7 +110,7 @@ namespace PDA_WsDAL.DAL
             {
                 new SqlParameter("@depid", depid ?? ""),
                 new SqlParameter("@checker", checker ?? "")
-            };
+            }.Concat(accids.Select((a, i) => new SqlParameter("@accid" + i, a.Trim()))).ToArray();
             
             return sqldb.Query(sql, paras);      
         }
@@ -123,6 +127,9 @@ namespace PDA_WsDAL.DAL
         public DataSet GetDianHuoInfo(string depid ,string buynoStr, int UseIntelligentWH,int OrderByFlag)
         {
             buynoStr += "'-1'";
+            // each quoted bill number of the list is a parameter: @buyno0, @buyno1, ...
+            string[] buynos = buynoStr.Split(',');
+            string buynoIn = string.Join(",", buynos.Select((b, i) => "@buyno" + i));
             string sql = @" SELECT  a.factoryclass,a.checkedcount ,       --已点验数
                                     a.fittingscoding ,     --配件编码
                                     a.fittingsname ,       --配件名称
@@ -138,7 +145,7 @@ namespace PDA_WsDAL.DAL
                                     SplitAIWH --bit 0=人工仓
                             FROM    vbuy_StockCheckbyBuyno a
                             WHERE   ( a.notarraivedcount > a.checkedcount )
-                                    AND ( a.buyno IN ( "+buynoStr+@" ) )
+                                    AND ( a.buyno IN ( "+buynoIn+@" ) )
                                     AND ( a.depid = @depid )
                             ORDER BY "+
                             ((OrderByFlag == 1) ? " a.fittingscoding " : 
@@ -164,7 +171,7 @@ namespace PDA_WsDAL.DAL
                                     SplitAIWH --bit 0=人工仓
                             FROM    vbuy_StockCheckbyBuynoIntelligent a
                             WHERE   ( a.notarraivedcount > a.checkedcount )
-                                    AND ( a.buyno IN ( "+buynoStr+@" ) )
+                                    AND ( a.buyno IN ( "+buynoIn+@" ) )
                                     AND ( a.depid = @depid )
                             ORDER BY " +
                             ((OrderByFlag == 1) ? " a.fittingscoding " :
@@ -174,7 +181,7 @@ namespace PDA_WsDAL.DAL
             SqlParameter[] paras = new SqlParameter[]
             {
                 new SqlParameter("@depid", depid ?? "")
-            };
+            }.Concat(buynos.Select((b, i) => new SqlParameter("@buyno" + i, b.Trim().Trim('\'')))).ToArray();
 
             return sqldb.Query(sql, paras);
         }
@@ -309,9 +316,10 @@ namespace PDA_WsDAL.DAL
         {
             string sql = @" SELECT wareamount + warecommission + wareagentcounts + dispatchcount + imperfectcount
                             FROM dbo.fit_fitdepware
-                            WHERE depid = '01' AND fittingscoding = @fittingscoding ";
+                            WHERE depid = @depid AND fittingscoding = @fittingscoding ";
             SqlParameter[] paras = new SqlParameter[]
             {
+                new SqlParameter("@depid", depid ?? ""),
                 new SqlParameter("@fittingscoding", fittingscoding ?? "")
             };
             DataTable dt = sqldb.Query(sql, paras).Tables[0];
@@ -378,8 +386,8 @@ namespace PDA_WsDAL.DAL
         {
             string sql = @" SELECT    accid, accname
             FROM      buy_stockbill
-            GROUP BY  accid,accname,depid,status,buytype
-            HAVING   (depid = @depid) AND (status <> '0') AND (buytype <> '7')
+            WHERE   (depid = @depid) AND (status <> '0') AND (buytype <> '7')
+            GROUP BY  accid,accname
             ";
             SqlParameter[] paras = new SqlParameter[]
             {

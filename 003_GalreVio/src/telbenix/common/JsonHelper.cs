@@ -35,8 +35,8 @@ namespace telbenix.common
             StringBuilder strJSON = new StringBuilder();
             if (dt != null)
             {
-                // The opening "{[" here and the closing "]}" after the loop have to stay paired.
-                strJSON.Append("{[");
+                // The opening "[" here and the closing "]" after the loop have to stay paired.
+                strJSON.Append("[");
                 for (int irow = 0; irow < dt.Rows.Count; irow++)
                 {
                     strJSON.Append("{");
@@ -55,7 +55,7 @@ namespace telbenix.common
                     else
                         strJSON.Append("}");
                 }
-                strJSON.Append("]}");
+                strJSON.Append("]");
             }
             return strJSON.ToString();
         }
@@ -79,8 +79,8 @@ namespace telbenix.common
             if (vType == "System.Int32") return ((int)jobj).ToString();
             else if (vType == "System.Int16") return ((Int16)jobj).ToString();
             else if (vType == "System.Int64") return ((Int64)jobj).ToString();
-            else if (vType == "System.Double") return ((Double)jobj).ToString();
-            else if (vType == "System.Decimal") return ((decimal)jobj).ToString();
+            else if (vType == "System.Double") return ((Double)jobj).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            else if (vType == "System.Decimal") return ((decimal)jobj).ToString(System.Globalization.CultureInfo.InvariantCulture);
             else if (vType == "System.Byte") return ((byte)jobj).ToString();
             else if (vType == "System.Guid") return "\"" + (Guid)jobj + "\"";
             else if (vType == "System.Boolean") return ((bool)jobj).ToString().ToLower();
@@ -130,17 +130,17 @@ namespace telbenix.common
                 else
                 {
                     // This branch handles control characters below space that are not listed
-                    // above. If the parse throws, the raw character is appended instead.
+                    // above: each is written as \u and its code in four hex digits.
                     if (c < ' ')
                     {
                         string cN = new string(c, 1);
                         try
                         {
-                            t = "000" + int.Parse(cN, System.Globalization.NumberStyles.HexNumber);
+                            t = "000" + ((int)c).ToString("x");
                         }
                         catch { sb.Append(c); continue; }
 
-                        // The last four characters are kept, so "000" + 1 gives "0001".
+                        // The last four characters are kept, so "000" + "1b" gives "001b".
                         sb.Append("\\u" + t.Substring(t.Length - 4));
                     }
                     else
@@ -291,7 +291,7 @@ namespace telbenix.common
 
                         DataRow row = dt.NewRow();
                         foreach (var k in d.Keys)
-                            row[k] = d[k];
+                            row[k] = d[k] ?? DBNull.Value;
                         dt.Rows.Add(row);
                     }
                 }
@@ -332,7 +332,7 @@ namespace telbenix.common
 
                             if (d.ContainsKey(k))
                             {
-                                row[k] = d[k];
+                                row[k] = d[k] ?? DBNull.Value;
                             }
                             else
                             {

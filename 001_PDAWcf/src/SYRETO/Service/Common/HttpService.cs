@@ -85,7 +85,7 @@ namespace SYRETO.Service.Common
 
 
         /// <summary>
-        /// post提交数据报文
+        /// post提交数据报文（请求异常时返回以error开头的信息）
         /// </summary>
         /// <param name="xml">提交数据</param>
         /// <param name="url">url地址</param>
@@ -138,9 +138,11 @@ namespace SYRETO.Service.Common
             {
                 //timeout
                 System.Net.WebExceptionStatus status = wex.Status;
+                return "error" + wex.Message;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                return "error" + ex.Message;
             }
             finally
             {

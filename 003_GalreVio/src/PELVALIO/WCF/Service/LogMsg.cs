@@ -74,13 +74,17 @@ namespace PELVALIO.WCF.Service
        /// </summary>
        public static void delLog()
        {
+           if (!Directory.Exists(path))
+           {
+               return;
+           }
            DirectoryInfo TheFolder = new DirectoryInfo(path);
            //遍历文件夹
            FileInfo[] fileInfoArr = TheFolder.GetFiles();
            foreach (FileInfo NextFile in fileInfoArr)//遍历文件 
            {
-               // A name matches only when "log" is directly followed by last month's yyyyMM.
-               if (NextFile.Name.IndexOf("log" + DateTime.Now.AddMonths(-1).ToString("yyyyMM")) > -1)
+               // A name matches when "log" or "logError" is directly followed by last month's yyyyMM.
+               if (NextFile.Name.Replace("logError", "log").IndexOf("log" + DateTime.Now.AddMonths(-1).ToString("yyyyMM")) > -1)
                {
                    File.Delete(NextFile.FullName);
                }
@@ -102,32 +106,32 @@ namespace PELVALIO.WCF.Service
 
            string colname = "";
            // 文件以excel方式打开
-           FileStream objFileStream = new System.IO.FileStream(pathCsv + "\\Csv" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls", System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.Write);
-
-           StreamWriter strmWriteTxt = new System.IO.StreamWriter(new System.IO.BufferedStream(objFileStream), System.Text.Encoding.Default);
-
-           //写标题
-           for (int i = 0; i < dt.Columns.Count; i++)
+           using (FileStream objFileStream = new System.IO.FileStream(pathCsv + "\\Csv" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls", System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.Write))
+           using (StreamWriter strmWriteTxt = new System.IO.StreamWriter(new System.IO.BufferedStream(objFileStream), System.Text.Encoding.Default))
            {
-               colname = colname + dt.Columns[i].ColumnName + "\t";
-           }
-           // The trailing tab is cut off, which requires at least one column.
-           colname = colname.Substring(0, colname.Length - 1) + "\n";
-           strmWriteTxt.Write(colname);
-
-           foreach (DataRow dr in dt.Rows)
-           {
-               string rowTxt = "";
-               for (int j = 0; j < dt.Columns.Count; j++)
+               //写标题
+               for (int i = 0; i < dt.Columns.Count; i++)
                {
-                   rowTxt = rowTxt + dr[j].ToString().Trim() + "\t";
+                   colname = colname + dt.Columns[i].ColumnName + "\t";
                }
-               rowTxt = rowTxt.Substring(0, rowTxt.Length - 1) + "\n";
-               strmWriteTxt.Write(rowTxt);
-           }
+               // The trailing tab is cut off, which requires at least one column.
+               colname = colname.Substring(0, colname.Length - 1) + "\n";
+               strmWriteTxt.Write(colname);
 
-           strmWriteTxt.Close();
-           objFileStream.Close();
+               foreach (DataRow dr in dt.Rows)
+               {
+                   string rowTxt = "";
+                   for (int j = 0; j < dt.Columns.Count; j++)
+                   {
+                       rowTxt = rowTxt + dr[j].ToString().Trim() + "\t";
+                   }
+                   rowTxt = rowTxt.Substring(0, rowTxt.Length - 1) + "\n";
+                   strmWriteTxt.Write(rowTxt);
+               }
+
+               strmWriteTxt.Close();
+               objFileStream.Close();
+           }
        }
 
     }

@@ -98,8 +98,8 @@ namespace PELVALIO.WCF.Model.Dal
             {
                 String imgName = imgRootPath + fitImgIndex.ToString() + ".png";
                 using (MemoryStream ms = new System.IO.MemoryStream(imgConten.FileContent))
+                using (System.Drawing.Bitmap bmpSource = new System.Drawing.Bitmap(ms))
                 {
-                    System.Drawing.Bitmap bmpSource = new System.Drawing.Bitmap(ms);
                     // When no imgFilePath is configured, the image is saved under the
                     // application's base directory.
                     if (string.IsNullOrEmpty(imgFilePath))
@@ -110,7 +110,7 @@ namespace PELVALIO.WCF.Model.Dal
                         }
                         catch (Exception er)
                         {
-                            String message = er.Message;
+                            throw;
                         }
                     }
                     else

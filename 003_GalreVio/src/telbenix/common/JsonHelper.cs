@@ -133,12 +133,7 @@ namespace telbenix.common
                     // above: each is written as \u and its code in four hex digits.
                     if (c < ' ')
                     {
-                        string cN = new string(c, 1);
-                        try
-                        {
-                            t = "000" + ((int)c).ToString("x");
-                        }
-                        catch { sb.Append(c); continue; }
+                        t = "000" + ((int)c).ToString("x");
 
                         // The last four characters are kept, so "000" + "1b" gives "001b".
                         sb.Append("\\u" + t.Substring(t.Length - 4));

@@ -104,14 +104,7 @@ namespace PELVALIO.WCF.Model.Dal
                     // application's base directory.
                     if (string.IsNullOrEmpty(imgFilePath))
                     {
-                        try
-                        {
-                            bmpSource.Save(AppDomain.CurrentDomain.BaseDirectory + imgName);
-                        }
-                        catch (Exception er)
-                        {
-                            throw;
-                        }
+                        bmpSource.Save(AppDomain.CurrentDomain.BaseDirectory + imgName);
                     }
                     else
                     {

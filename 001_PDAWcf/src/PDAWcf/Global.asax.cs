@@ -1,9 +1,17 @@
 using SYRETO.Service.Common;
 using System;
 using System.Web;
+using GalreVio;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Web.SessionState;
+
 namespace PDAWcf
 {
-    public partial class Global : System.Web.HttpApplication
+    /// <summary>
+    /// 站点的全局方法用global.asax来实现。Global.asax.cs是新的后台代码
+    /// </summary>
+    public class Global : System.Web.HttpApplication
     {
 
         protected void Application_Start(object sender, EventArgs e)

@@ -15,7 +15,7 @@ namespace PDAWcf
     /// JSON object rather than as a string.
     /// </summary>
     [ServiceContract]
-    public partial interface IPDA_Android_UpLoadImage
+    public interface IPDA_Android_UpLoadImage
     {
         /// <summary>
         /// 上传图片到GPS_UP文件夹中对应文件夹中

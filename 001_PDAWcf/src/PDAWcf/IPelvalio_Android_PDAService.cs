@@ -7,12 +7,20 @@ using System.IO;
 using System.Runtime.Serialization.Json;
 using PrivaLia;
 using ModBase.Mod;
-
+using System.ServiceModel.Channels;
+using System.ServiceModel.Activation;
 
 namespace PDAWcf
 {
+    /// <summary>
+    /// Every operation here is an HTTP GET bound by System.ServiceModel.Web, so all arguments arrive
+    /// as query-string values and the return value is serialized as JSON. Because the query string
+    /// also carries the password in CheckLogin, the plain-text login details can end up in proxy and
+    /// server logs. Any rename of a method or parameter changes the URL or query key the handheld
+    /// clients call.
+    /// </summary>
     [ServiceContract]
-    public partial interface IPelvalio_Android_PDAService
+    public interface IPelvalio_Android_PDAService
     {
 
         /// <summary>

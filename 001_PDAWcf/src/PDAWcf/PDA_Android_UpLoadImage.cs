@@ -7,11 +7,18 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Web;
 using System.Web;
 using telbenix.common;
+using System.Runtime.Serialization.Json;
+using System.Text;
+using System.IO;
+using System.IO.Compression;
+using LitJson;
+using Pelvalio.PDA.Model.DAL;
+using GalreVio.DAL;
 
 
 namespace PDAWcf
 {
-    public partial class PDA_Android_UpLoadImage : IPDA_Android_UpLoadImage
+    public class PDA_Android_UpLoadImage : IPDA_Android_UpLoadImage
     {
         public string GpsUpFile(System.IO.Stream ImageContext)
         {

@@ -7,8 +7,13 @@ using System.Web;
 using telbenix.common;
 using PDA_WsDAL.DAL;
 using System.Collections.Generic;
-
+using System.Configuration;
+using System.Linq;
+using System.Runtime.Serialization.Json;
+using GalreVio;
 using PrivaLia;
+using System.Xml.Serialization;
+using System.IO.Compression;
 
 
 namespace PDAWcf
@@ -18,7 +23,7 @@ namespace PDAWcf
     /// <summary>
     /// 提供给PDA上架回库操作的WCF服务类
     /// </summary>
-    public partial class Pelvalio_PutAway_PDAService : IPelvalio_PutAway_PDAService
+    public class Pelvalio_PutAway_PDAService : IPelvalio_PutAway_PDAService
     {
 
         /// <summary>

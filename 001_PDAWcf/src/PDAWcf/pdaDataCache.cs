@@ -6,7 +6,7 @@ using System.Web;
 
 namespace PDAWcf
 {
-    public partial class pdaDataCache
+    public class pdaDataCache
     {
         private static TaskData _TaskData;
 

@@ -1,11 +1,16 @@
 using System;
+using System.Net;
+using System.IO;
+using System.Text;
+using System.Security.Cryptography.X509Certificates;
+using System.Net.Security;
 
 namespace SYRETO.Service.Common
 {
     /// <summary>
     /// HTTP请求工具类，用于请求外部资源
     /// </summary>
-    public partial class HttpService
+    public class HttpService
     {
         /// <summary>
         /// 验证HTTPS安全证书

@@ -10,7 +10,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
-SITE=$ROOT/001_PDAWcf/src/PDAWcf
+SITE=$ROOT/src/PDAWcf
 STANDIN=stubs/SqlServerStandIn
 
 build() {

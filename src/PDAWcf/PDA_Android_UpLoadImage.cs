@@ -25,15 +25,15 @@ namespace PDAWcf
             try
             {
 
-                byte[] buffer2 = ReadToEnd(ImageContext);
-                var jsonlength = buffer2[0];
-                byte[] buffer3 = buffer2.Skip(1).Take(jsonlength).ToArray();
-                string json = System.Text.Encoding.Default.GetString(buffer3);
+                byte[] fileBytes = ReadToEnd(ImageContext);
+                var jsonlength = fileBytes[0];
+                byte[] jsonBytes = fileBytes.Skip(1).Take(jsonlength).ToArray();
+                string json = System.Text.Encoding.Default.GetString(jsonBytes);
                 JsonModel item = LitJson.JsonMapper.ToObject<JsonModel>(json);
                 string ImageType = item.type;
                 string EmployeeID = item.EmployeeID;
                 string TaskID = item.TaskID;
-                byte[] fileData = buffer2.Skip(1 + jsonlength).ToArray();
+                byte[] fileData = fileBytes.Skip(1 + jsonlength).ToArray();
 
                 EmployeeID = EmployeeID.Replace("TXJIAHAOTX", "+");
 
@@ -148,16 +148,16 @@ namespace PDAWcf
             try
             {
 
-                byte[] buffer2 = ReadToEnd(ImageContext);
-                var jsonlength = buffer2[0];
-                byte[] buffer3 = buffer2.Skip(1).Take(jsonlength).ToArray();
-                string json = System.Text.Encoding.Default.GetString(buffer3);
+                byte[] fileBytes = ReadToEnd(ImageContext);
+                var jsonlength = fileBytes[0];
+                byte[] jsonBytes = fileBytes.Skip(1).Take(jsonlength).ToArray();
+                string json = System.Text.Encoding.Default.GetString(jsonBytes);
                 JsonFileModel item = LitJson.JsonMapper.ToObject<JsonFileModel>(json);
                 string fileType = item.fileType;
                 string fileName = item.fileName;
                 string TaskID = item.TaskID;
                 string loginid = item.loginid;
-                byte[] fileData = buffer2.Skip(1 + jsonlength).ToArray();
+                byte[] fileData = fileBytes.Skip(1 + jsonlength).ToArray();
 
                 var res = SaveFileToDB(fileType, fileData, fileName, loginid);
                 ImageContext.Close();
@@ -185,16 +185,15 @@ namespace PDAWcf
             try
             {
 
-                byte[] buffer2 = ReadToEnd(ImageContext);
-                var jsonlength = buffer2[0];
-                byte[] buffer3 = buffer2.Skip(1).Take(jsonlength).ToArray();
-                string json = System.Text.Encoding.Default.GetString(buffer3);
+                byte[] fileBytes = ReadToEnd(ImageContext);
+                var jsonlength = fileBytes[0];
+                byte[] jsonBytes = fileBytes.Skip(1).Take(jsonlength).ToArray();
+                string json = System.Text.Encoding.Default.GetString(jsonBytes);
                 JsonFileToERPModel item = LitJson.JsonMapper.ToObject<JsonFileToERPModel>(json);
                 string fileType = item.fileType;
-                string fileName = Guid.NewGuid().ToString("N"); ;
-                string flag = item.flag;
+                string fileName = Guid.NewGuid().ToString("N");
                 string loginid = item.loginid;
-                byte[] fileData = buffer2.Skip(1 + jsonlength).ToArray();
+                byte[] fileData = fileBytes.Skip(1 + jsonlength).ToArray();
                 PELVALIO.WCF.Service.LogMsg.Log("[DyUpFileToERP2]item=" + item.ToJson());
                 int res = 0;
                 this.saveImgToPath(fileData);
@@ -210,11 +209,11 @@ namespace PDAWcf
                 }
 
                 ImageContext.Close();
-                JsonFileToERPRes json22 = new JsonFileToERPRes();
-                json22.code = "20000";
-                json22.fileIndexArray = new int[1] { res };
-                PELVALIO.WCF.Service.LogMsg.Log("[DyUpFileToERP]Res=" + json22.ToJson());
-                return json22;
+                JsonFileToERPRes result = new JsonFileToERPRes();
+                result.code = "20000";
+                result.fileIndexArray = new int[1] { res };
+                PELVALIO.WCF.Service.LogMsg.Log("[DyUpFileToERP]Res=" + result.ToJson());
+                return result;
             }
             catch (Exception ex)
             {

@@ -173,8 +173,7 @@ namespace PDAWcf
             try
             {
                 Longinfo dal = new Longinfo();
-                string str = dal.pub_sysconfig(paracode);
-                return str;
+                return dal.pub_sysconfig(paracode);
             }
             catch (System.Exception ex)
             {
@@ -193,8 +192,7 @@ namespace PDAWcf
             try
             {
                 Longinfo dal = new Longinfo();
-                string paravalue = dal.GetPub_selldepconfig(paracode, depid);
-                return paravalue;
+                return dal.GetPub_selldepconfig(paracode, depid);
             }
             catch (System.Exception ex)
             {
@@ -212,8 +210,7 @@ namespace PDAWcf
             try
             {
                 Longinfo dal = new Longinfo();
-                string value = dal.GetPubSelldepconfigAndSellDepDictionary(paracode, depid);
-                return value;
+                return dal.GetPubSelldepconfigAndSellDepDictionary(paracode, depid);
             }
             catch (System.Exception ex)
             {
@@ -253,8 +250,8 @@ namespace PDAWcf
         /// <returns></returns>
         public List<string> GetFitImgUrl(string fitid) 
         {
-            fitImageDal _previewWare = new fitImageDal();
-            return _previewWare.GetImageListByFitid(fitid);
+            fitImageDal imageDal = new fitImageDal();
+            return imageDal.GetImageListByFitid(fitid);
         }
         /// <summary>
         /// 获取PDA显示配置
@@ -374,7 +371,7 @@ namespace PDAWcf
         /// <returns></returns>
         public List<sub_palmpdtaskMod> GetSTakeStockData(string palmno, string pdtype, string depid,int IsCheckType)
         {
-            fitImageDal fitImageDalobj = new fitImageDal();
+            fitImageDal imageDal = new fitImageDal();
             TakeStockInfo dal = new TakeStockInfo();
             DataTable dt = dal.GetSTakeStockData(palmno, pdtype, depid, IsCheckType).Tables[0];
             var lst = dt.GetList<sub_palmpdtaskMod>();
@@ -392,7 +389,7 @@ namespace PDAWcf
                 }
                 
 
-                pdtask.imgCount = fitImageDalobj.GetImgCountByFitid(pdtask.fittingscoding);
+                pdtask.imgCount = imageDal.GetImgCountByFitid(pdtask.fittingscoding);
             }
             if (serial!="")
             {
@@ -727,7 +724,7 @@ namespace PDAWcf
                 {
                     SysTaskConnect("0", dr["serial"].ToString(), palmno);
                 }
-                return dt.GetList<StockUpMod>().ToList();
+                return dt.GetList<StockUpMod>();
             }
         }
 
@@ -741,7 +738,7 @@ namespace PDAWcf
         {
             BillStockInfo dal = new BillStockInfo();
             DataTable dt = dal.GetTakeBillandStockBillno(palmno, OrderType);
-            return dt.GetList<StockUpBillnoMod>().ToList();
+            return dt.GetList<StockUpBillnoMod>();
         }
         /// <summary>
         /// 出库点货
@@ -777,8 +774,7 @@ namespace PDAWcf
             try
             {
                 fittingscoding = fittingscoding.Replace("2BJH", "+");
-                string ret = dal.SaveStockUp(billno, stocktype, fittingscoding, serial);
-                return ret;
+                return dal.SaveStockUp(billno, stocktype, fittingscoding, serial);
             }
             catch (System.Exception ex)
             {
@@ -1187,7 +1183,7 @@ namespace PDAWcf
         {
             CheckPudInfoDal dal = new CheckPudInfoDal();
             DataTable dt = dal.GetSendbatch(senddep);
-            return dt.GetList<CheckPudInfoMod>().ToList();
+            return dt.GetList<CheckPudInfoMod>();
         }
 
         /// <summary>
@@ -1199,7 +1195,7 @@ namespace PDAWcf
         {
             CheckPudInfoDal dal = new CheckPudInfoDal();
             DataTable dt = dal.GetSendBoxInfoForAndroidByPackboxno(packboxno, depid);
-            return dt.GetList<CheckPudInfoMod>().ToList();
+            return dt.GetList<CheckPudInfoMod>();
         }
 
         /// <summary>
@@ -1252,7 +1248,7 @@ namespace PDAWcf
         {
             CheckPudInfoDal dal = new CheckPudInfoDal();
             DataTable dt = dal.GetBoxCountByNo(packboxno, depid);
-            return dt.GetList<CheckPudInfoMod>().ToList();
+            return dt.GetList<CheckPudInfoMod>();
         }
 
         /// <summary>
@@ -1265,7 +1261,7 @@ namespace PDAWcf
         {
             CheckPudInfoDal dal = new CheckPudInfoDal();
             DataTable dt = dal.GetBoxCountByNoCheck(unitesendboxserial,sendboxserial);
-            return dt.GetList<CheckPudInfoMod>().ToList();
+            return dt.GetList<CheckPudInfoMod>();
         }
 
         /// <summary>
@@ -1277,7 +1273,7 @@ namespace PDAWcf
         {
             CheckPudInfoDal dal = new CheckPudInfoDal();
             DataTable dt = dal.GetboxCountByTow(unitesendboxserial);
-            return dt.GetList<CheckPudInfoMod>().ToList();
+            return dt.GetList<CheckPudInfoMod>();
         }
 
         /// <summary>
@@ -1504,7 +1500,7 @@ namespace PDAWcf
 
 
 
-        #region 大音数据获取
+        #region 打印数据获取
         public FuHuoDYData GetDaYinData(string id, int isZX, string depid, string loginid,string jianshuNum,string accid)
         {
             return _FuHuoCKDal.GetDaYinData(id, isZX, depid, loginid, jianshuNum,accid);
@@ -1583,8 +1579,8 @@ namespace PDAWcf
 
         public List<string> GetDefectiveGoodsImage(int defectiveGoodsDetailID)
         {
-            fitImageDal _previewWare = new fitImageDal();
-            return _previewWare.GetDefectiveGoodsImage(defectiveGoodsDetailID);
+            fitImageDal imageDal = new fitImageDal();
+            return imageDal.GetDefectiveGoodsImage(defectiveGoodsDetailID);
         }
 
         #endregion

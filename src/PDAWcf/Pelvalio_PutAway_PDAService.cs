@@ -188,9 +188,9 @@ namespace PDAWcf
             RemoteEndpointMessageProperty endpoint = properties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
 
             string clientIPAddress = endpoint.Address;
-            string yuIP = "203.0.113.1|203.0.113.2|203.0.113.3|203.0.113.4|203.0.113.1|203.0.113.5|";
-            yuIP += "203.0.113.6|203.0.113.7|203.0.113.8|203.0.113.9|";
-            if (yuIP.Contains(clientIPAddress))
+            string badIp = "203.0.113.1|203.0.113.2|203.0.113.3|203.0.113.4|203.0.113.1|203.0.113.5|";
+            badIp += "203.0.113.6|203.0.113.7|203.0.113.8|203.0.113.9|";
+            if (badIp.Contains(clientIPAddress))
             {
                 PELVALIO.WCF.Service.LogMsg.Log("异常IP=" + clientIPAddress);
                 throw new Exception("系统异常200806");

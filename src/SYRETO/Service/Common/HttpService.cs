@@ -142,7 +142,6 @@ namespace SYRETO.Service.Common
             catch (System.Net.WebException wex)
             {
                 //timeout
-                System.Net.WebExceptionStatus status = wex.Status;
                 return "error" + wex.Message;
             }
             catch (Exception ex)

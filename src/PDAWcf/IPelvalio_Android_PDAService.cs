@@ -497,7 +497,8 @@ namespace PDAWcf
            string CheckedIntelligentStr, string checker, string palmno, string PDACheckDirectUpRack);
 
         /// <summary>
-        /// This operation has no summary. Its wire contract is the four query keys buynoStr,
+        /// 点验完成
+        /// Its wire contract is the four query keys buynoStr,
         /// checker, PDACheckDirectUpRack and SplitAIWHStr, spelled exactly as here. All four are
         /// strings, so binding never fails on their content, and an omitted key reaches the
         /// implementation as null rather than as an empty string.

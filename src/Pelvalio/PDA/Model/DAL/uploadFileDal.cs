@@ -6,7 +6,10 @@ using System.Data.Linq;
 
 namespace Pelvalio.PDA.Model.DAL
 {
-    public partial class uploadFileDal : LinqDal
+    /// <summary>
+    /// 上传文件DAL
+    /// </summary>
+    public class uploadFileDal : LinqDal
     {
         //<summary>
         //上传文件到货号共享文件

@@ -12,7 +12,7 @@ namespace sqlDal
     /// <summary>
     /// 提供SQL对数据库访问
     /// </summary>
-    public partial class SqlHelper
+    public class SqlHelper
     {
         private string sqlConnString;
         /// <summary>

@@ -1,0 +1,6 @@
+public class SqlDalPlaceholder
+{
+    public SqlDalPlaceholder()
+    {
+    }
+}

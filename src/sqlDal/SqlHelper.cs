@@ -27,7 +27,7 @@ namespace sqlDal
         {
             // The bulk copy runs on sqlConn itself, so it opens the connection if needed and
             // shares its state with the other helpers.
-            if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+            if (sqlConn.State == ConnectionState.Closed)
             {
                 sqlConn.Open();
             }
@@ -42,10 +42,9 @@ namespace sqlDal
                 bulkCopy.DestinationTableName = TableName;
                 foreach (DataColumn dtc in dt.Columns)
                 {
-                    string ss = dtc.ColumnName;
                     // Columns map by identical name, so every column in dt must exist with the
                     // same name in the destination table.
-                    bulkCopy.ColumnMappings.Add(ss, ss);
+                    bulkCopy.ColumnMappings.Add(dtc.ColumnName, dtc.ColumnName);
                 }
                 bulkCopy.WriteToServer(dt);
                 bulkCopy.Close();
@@ -192,14 +191,14 @@ namespace sqlDal
         /// 返回dataset
         /// </summary>
         /// <param name="strSQL"></param>
-        /// <param name="parametes"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public DataSet Query(string strSQL, params SqlParameter[] parametes)
+        public DataSet Query(string strSQL, params SqlParameter[] parameters)
         {
             DataSet ds = new DataSet();
             try
             {
-                if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+                if (sqlConn.State == ConnectionState.Closed)
                 {
                     sqlConn.Open();
                 }
@@ -209,10 +208,10 @@ namespace sqlDal
                 // times out.
                 cmd.CommandTimeout = 30000;
                 cmd.CommandText = strSQL;
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
 
                 SqlDataAdapter sda = new SqlDataAdapter(cmd);
@@ -239,27 +238,27 @@ namespace sqlDal
         /// 执行简单sql语句，并返回只带一张表的数据集，DataTable
         /// </summary>
         /// <param name="strSQL"></param>
-        /// <param name="parametes"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public DataTable ExecuteQuery(string strSQL, params SqlParameter[] parametes)
+        public DataTable ExecuteQuery(string strSQL, params SqlParameter[] parameters)
         {
             DataSet ds = new DataSet();
             DataTable dt = new DataTable();
             try
             {
-                if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+                if (sqlConn.State == ConnectionState.Closed)
                 {
                     sqlConn.Open();
                 }
                 SqlCommand cmd = sqlConn.CreateCommand();
 
                 cmd.CommandText = strSQL;
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
                     // These parameters stay attached to this command, so the same SqlParameter
                     // instances cannot be passed to a second call.
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
 
                 SqlDataAdapter sda = new SqlDataAdapter(cmd);
@@ -287,24 +286,24 @@ namespace sqlDal
         /// 直接执行sql语句命令，返回值为命令影响的行数，
         /// </summary>
         /// <param name="strSQL"></param>
-        /// <param name="parametes"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public int ExecuteNonQuery(string strSQL, params SqlParameter[] parametes)
+        public int ExecuteNonQuery(string strSQL, params SqlParameter[] parameters)
         {
             int iRows = -1;
             try
             {
-                if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+                if (sqlConn.State == ConnectionState.Closed)
                 {
                     sqlConn.Open();
                 }
                 SqlCommand cmd = sqlConn.CreateCommand();
 
                 cmd.CommandText = strSQL;
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
                 iRows = cmd.ExecuteNonQuery();
                 // A SqlParameter can belong to only one command at a time. Clearing here lets the
@@ -328,9 +327,9 @@ namespace sqlDal
         /// 读取sql语句
         /// </summary>
         /// <param name="strSQL"></param>
-        /// <param name="parametes"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public SqlDataReader ExecuteReader(string strSQL, params SqlParameter[] parametes)
+        public SqlDataReader ExecuteReader(string strSQL, params SqlParameter[] parameters)
         {
             SqlDataReader sqlReader;
             try
@@ -339,10 +338,10 @@ namespace sqlDal
                 // the connection open until the returned reader is finished.
                 SqlCommand cmd = sqlConn.CreateCommand();
                 cmd.CommandText = strSQL;
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
                 sqlReader = cmd.ExecuteReader();
             }
@@ -360,22 +359,22 @@ namespace sqlDal
         /// <param name="strSQL">计算查询结果语句</param>
 
         /// <returns>查询结果（object）</returns>
-        public object ExecuteScalar(string strSQL, params SqlParameter[] parametes)
+        public object ExecuteScalar(string strSQL, params SqlParameter[] parameters)
         {
             object obj;
             try
             {
-                if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+                if (sqlConn.State == ConnectionState.Closed)
                 {
                     sqlConn.Open();
                 }
                 SqlCommand cmd = sqlConn.CreateCommand();
 
                 cmd.CommandText = strSQL;
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
                 // Returns the first column of the first row. It is null when there are no rows and
                 // DBNull.Value for a SQL NULL.
@@ -536,14 +535,14 @@ namespace sqlDal
         /// 返回dataset
         /// </summary>
         /// <param name="strSQL"></param>
-        /// <param name="parametes"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public DataSet QueryTrans(string strSQL, params SqlParameter[] parametes)
+        public DataSet QueryTrans(string strSQL, params SqlParameter[] parameters)
         {
             DataSet ds = new DataSet();
             try
             {
-                if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+                if (sqlConn.State == ConnectionState.Closed)
                 {
                     sqlConn.Open();
                 }
@@ -556,10 +555,10 @@ namespace sqlDal
                 // SqlClient rejects commands on a connection with a pending local transaction
                 // unless the command's Transaction is set to it.
                 cmd.Transaction = tran;
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
                 try
                 {
@@ -594,14 +593,14 @@ namespace sqlDal
         /// 直接执行sql语句命令，返回值为命令影响的行数
         /// </summary>
         /// <param name="strSQL"></param>
-        /// <param name="parametes"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public int ExecuteNonQueryTrans(string strSQL, params SqlParameter[] parametes)
+        public int ExecuteNonQueryTrans(string strSQL, params SqlParameter[] parameters)
         {
             int iRows = -1;
             try
             {
-                if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+                if (sqlConn.State == ConnectionState.Closed)
                 {
                     sqlConn.Open();
                 }
@@ -613,10 +612,10 @@ namespace sqlDal
                 // part in it and a failure is rolled back.
                 cmd.Transaction = tran;
 
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
 
                 try
@@ -651,13 +650,13 @@ namespace sqlDal
         /// 执行简单sql语句，并返回只带一张表的数据集，DataTable
         /// </summary>
         /// <param name="strSQL"></param>
-        /// <param name="parametes"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public DataTable ExecuteQueryTrans(string strSQL, params SqlParameter[] parametes)
+        public DataTable ExecuteQueryTrans(string strSQL, params SqlParameter[] parameters)
         {
             DataSet ds = new DataSet();
             DataTable dt = new DataTable();
-            if (sqlConn.State == ConnectionState.Closed && sqlConn.State == ConnectionState.Closed)
+            if (sqlConn.State == ConnectionState.Closed)
             {
                 sqlConn.Open();
             }
@@ -670,10 +669,10 @@ namespace sqlDal
             cmd.Transaction = tran;
             try
             {
-                if (parametes != null)
+                if (parameters != null)
                 {
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddRange(parametes);
+                    cmd.Parameters.AddRange(parameters);
                 }
 
                 SqlDataAdapter sda = new SqlDataAdapter(cmd);
@@ -719,7 +718,7 @@ namespace sqlDal
                 // culture's date format.
                 return Convert.ToDateTime(dt.Rows[0][0].ToString());
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }
@@ -811,7 +810,6 @@ namespace sqlDal
 
                         // The adapter opens and closes myconn itself during Fill.
                         SqlDataAdapter da = new SqlDataAdapter(mycmd);
-                        DataSet mydataset = new DataSet();
 
                         // Only the first result set of the procedure is loaded into dt.
                         da.Fill(dt);

@@ -42,7 +42,7 @@ namespace telbenix.common
                     strJSON.Append("{");
                     for (int icol = 0; icol < dt.Columns.Count; icol++)
                     {
-                        strJSON.Append("\"" + dt.Columns[icol].ColumnName.ToString() + "\":");
+                        strJSON.Append("\"" + dt.Columns[icol].ColumnName + "\":");
                         strJSON.Append(Obj2JSON(dt.Rows[irow][icol]));
                         if (icol < dt.Columns.Count - 1)
                         {
@@ -156,28 +156,26 @@ namespace telbenix.common
         /// <returns></returns>
         public static string DateTime2JSON(DateTime dte)
         {
-            string str = "";
             // DateTime.ToString() follows the current culture, so the text format depends on the
             // machine settings. It is quoted as a string.
-            str = "\"" + dte.ToString() + "\"";
-            return str;
+            return "\"" + dte.ToString() + "\"";
         }
 
         /// <summary>
         /// 从数据行集合中返回对象
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="obj"></param>
+        /// <param name="dt"></param>
         /// <returns></returns>
-        public static List<T> GetList<T>(DataTable obj) where T : class, new()
+        public static List<T> GetList<T>(DataTable dt) where T : class, new()
         {
             // Each property whose name matches a column receives the cell's ToString(), so DBNull
             // becomes "". Matched properties must accept a string or SetValue throws. Properties
             // with no matching column keep their defaults.
-            List<T> _ls = new List<T>();
-            if (obj != null)
+            List<T> list = new List<T>();
+            if (dt != null)
             {
-                foreach (DataRow dr in obj.Rows)
+                foreach (DataRow dr in dt.Rows)
                 {
                     T model = new T();
                     foreach (PropertyInfo pi in model.GetType().GetProperties())
@@ -185,10 +183,10 @@ namespace telbenix.common
                         if (dr.Table.Columns.Contains(pi.Name))
                             pi.SetValue(model, dr[pi.Name].ToString(), null);
                     }
-                    _ls.Add(model);
+                    list.Add(model);
                 }
             }
-            return _ls;
+            return list;
         }
 
 
@@ -359,12 +357,8 @@ namespace telbenix.common
         {
             // The separators ," and ": become *" and "#, so rows can be split on '*' and cells on
             // '#'. A value containing those sequences would split wrongly.
-            strJson = strJson.Replace(",\"", "*\"").Replace("\":", "\"#").ToString();
+            strJson = strJson.Replace(",\"", "*\"").Replace("\":", "\"#");
 
-
-            Regex rg = new Regex(@"(?<={)[^:]+(?=:\[)", RegexOptions.IgnoreCase);
-
-            string tableName = dtName;
 
             DataTable tb = null;
 
@@ -373,7 +367,7 @@ namespace telbenix.common
             strJson = strJson.Substring(0, strJson.IndexOf("]"));
             // Each {...} group is one row. The first group fixes the column names by position, and
             // all cells are stored as text.
-            rg = new Regex(@"(?<={)[^}]+(?=})");
+            Regex rg = new Regex(@"(?<={)[^}]+(?=})");
 
             MatchCollection mc = rg.Matches(strJson);
             for (int i = 0; i < mc.Count; i++)
@@ -383,7 +377,7 @@ namespace telbenix.common
                 if (tb == null)
                 {
                     tb = new DataTable();
-                    tb.TableName = tableName;
+                    tb.TableName = dtName;
                     foreach (string str in strRows)
                     {
                         DataColumn dc = new DataColumn();
@@ -391,8 +385,7 @@ namespace telbenix.common
 
                         if (strCell[0].Substring(0, 1) == "\"")
                         {
-                            int a = strCell[0].Length;
-                            dc.ColumnName = strCell[0].Substring(1, a - 2);
+                            dc.ColumnName = strCell[0].Substring(1, strCell[0].Length - 2);
                         }
                         else
                         {

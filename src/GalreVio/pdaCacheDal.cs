@@ -99,7 +99,7 @@ namespace GalreVio
                     if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
                     // Entries idle for more than 10 minutes are removed. Because the sweep runs
                     // only every 10 minutes, an idle entry can stay for almost 20 minutes.
-                    plOnlinePDA.RemoveAll(preducate);
+                    plOnlinePDA.RemoveAll(isIdle);
                 }
 
                 Thread.Sleep(600000);//10分钟执行
@@ -110,7 +110,7 @@ namespace GalreVio
         {
             while (true)
             {
-                string str="";
+                string palmnos="";
                 lock (plLock)
                 {
                     if (plOnlinePDA == null) plOnlinePDA = new List<pdaOnline>();
@@ -118,17 +118,17 @@ namespace GalreVio
                     {
                         // This builds palmno values separated by commas with a trailing comma, e.g.
                         // "A1,B2,". An empty list sends "".
-                        str += mod.palmno + ",";
+                        palmnos += mod.palmno + ",";
                     }
                 }
                 using (PDA_WsDAL.DAL.GetTaskInfo getTaskInfo = new PDA_WsDAL.DAL.GetTaskInfo())
                 {
-                    getTaskInfo.upPdaOnLine(str);
+                    getTaskInfo.upPdaOnLine(palmnos);
                 }
                 Thread.Sleep(300000);//5分钟执行
             }
         }
-        public static bool preducate(pdaOnline mod)
+        public static bool isIdle(pdaOnline mod)
         {
             // Returns true when the last activity was more than 10 minutes ago.
             if (mod.time.AddMinutes(10) < DateTime.Now)

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 namespace GalreVio.DAL
 {
     /// <summary>  
-    /// T_AuthorityApp 的摘要说明
+    /// AuthorityAppDal 的摘要说明
     /// </summary>
     public class AuthorityAppDal : LinqDal
     {
@@ -35,8 +35,7 @@ namespace GalreVio.DAL
 
             // The login id goes in as a query parameter through the {0} placeholder, so it is not
             // spliced into the SQL text.
-            List<T_AuthorityApp> lists = db.ExecuteQuery<T_AuthorityApp>(sql, new object[] { loginid }).ToList();
-            return lists;
+            return db.ExecuteQuery<T_AuthorityApp>(sql, loginid).ToList();
         }
 
         #endregion
@@ -56,14 +55,14 @@ namespace GalreVio.DAL
                 // already be a part code.
                 if (isnum) {
                     var sql = " SELECT top 1 fittingscoding FROM dbo.fit_fittingsinfo WHERE numfit ={0}  ";
-                    var num = db.ExecuteQuery<string>(sql, numfit).FirstOrDefault();
+                    var fittingscoding = db.ExecuteQuery<string>(sql, numfit).FirstOrDefault();
                     // No match falls back to the scanned text, so callers always get a non-null
                     // code to search with.
-                    if (string.IsNullOrEmpty(num))
+                    if (string.IsNullOrEmpty(fittingscoding))
                     {
                         return numfit;
                     }
-                    return num;
+                    return fittingscoding;
                 }  
                 return numfit;
             } catch (Exception) {

@@ -210,9 +210,7 @@ namespace GalreVio.DAL
                                                                @packboxno = @packboxno OUTPUT -- 返回装箱箱号
                            SELECT @packboxno ";
 
-                string id = db.ExecuteQuery<string>(iSql, accname, transportserial, packer, billway, depid).FirstOrDefault<string>();
-
-                return id;
+                return db.ExecuteQuery<string>(iSql, accname, transportserial, packer, billway, depid).FirstOrDefault<string>();
             }
             catch (Exception ee)
             {
@@ -257,9 +255,9 @@ namespace GalreVio.DAL
 
             
 
-                int id = db.ExecuteQuery<int>(upSql, depidw, packagenoall, deliveryer).FirstOrDefault();
+                int sendboxserial = db.ExecuteQuery<int>(upSql, depidw, packagenoall, deliveryer).FirstOrDefault();
 
-                return "ok:" + id;
+                return "ok:" + sendboxserial;
             }
             catch (Exception e)
             {
@@ -380,9 +378,9 @@ namespace GalreVio.DAL
 
     
 
-                bool id = db.ExecuteQuery<bool>(upSql, billno, fittingscoding, stocktype, loginid, packboxno).FirstOrDefault();
+                bool stocked = db.ExecuteQuery<bool>(upSql, billno, fittingscoding, stocktype, loginid, packboxno).FirstOrDefault();
 
-                return id.ToString();
+                return stocked.ToString();
             }
             catch (Exception e)
             {
@@ -451,9 +449,7 @@ namespace GalreVio.DAL
                             SELECT  @packboxnos  ";
 
               
-                string id = db.ExecuteQuery<string>(iSql, accname, packer, billway, depid).FirstOrDefault<string>();
-
-                return id;
+                return db.ExecuteQuery<string>(iSql, accname, packer, billway, depid).FirstOrDefault<string>();
             }
             catch (Exception ee)
             {
@@ -490,7 +486,7 @@ namespace GalreVio.DAL
                               SELECT  @sendboxserial  ";
 
               
-                int id = db.ExecuteQuery<int>(upSql, billno, deliveryer).FirstOrDefault<int>();
+                int sendboxserial = db.ExecuteQuery<int>(upSql, billno, deliveryer).FirstOrDefault<int>();
 
                 //判断是否做装其他部门出库款
                 string isSendOtherDep = db.ExecuteQuery<string>(@" SELECT paravalue FROM dbo.pub_sysconfig WHERE paracode='otherdepsend' ").FirstOrDefault<string>();
@@ -505,7 +501,7 @@ namespace GalreVio.DAL
                     sendmsg = db.ExecuteQuery<string>(sellMsgSql, depid).FirstOrDefault<string>();
                 }
 
-                return id.ToString();
+                return sendboxserial.ToString();
             }
             catch (Exception e)
             {
@@ -567,10 +563,7 @@ namespace GalreVio.DAL
                                     d.stockedcounts
                                     - d.payedcount ";
 
-                List<FuHuoCKMod> list = db.ExecuteQuery<FuHuoCKMod>(sql, packboxno).ToList();
-
-
-            return list;
+            return db.ExecuteQuery<FuHuoCKMod>(sql, packboxno).ToList();
         }
 
         /// <summary>
@@ -593,12 +586,12 @@ namespace GalreVio.DAL
         /// </summary>
         public FuHuoDYData GetDaYinData(string id, int isZX, string depid,string loginid,string jianshuNum,string accid)
         {
-            string pinter =
+            string printNo =
                 db.ExecuteQuery<string>(
                     "SELECT paravalue FROM dbo.pub_selldepconfig WHERE paracode = 'MPackageBoxPrintNo' AND depid = {0}",
                     depid).FirstOrDefault<string>();
 
-            switch (pinter)
+            switch (printNo)
             {
                 case "1":
                     return GetDaYinData01(id, isZX, depid, loginid, jianshuNum, accid);

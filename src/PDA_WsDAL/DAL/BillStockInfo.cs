@@ -149,13 +149,13 @@ namespace PDA_WsDAL.DAL
 
             // Throws if the config row is missing or not an integer; the value picks which labels
             // precede the car model.
-            int wz = int.Parse(sqldb.Query(sql).Tables[0].Rows[0][0].ToString());
+            int printShow = int.Parse(sqldb.Query(sql).Tables[0].Rows[0][0].ToString());
 
             string col = "";
 
 
             // Example: 3 gives brand, origin and model joined by spaces; 0 gives the model alone.
-            switch (wz)
+            switch (printShow)
             {
                 case 0:
                     col = " b.carmodel ";
@@ -172,7 +172,7 @@ namespace PDA_WsDAL.DAL
             }
 
             // Any value outside 0-3 falls back to the plain car model.
-            if (!(wz == 0 || wz == 1 || wz == 2 || wz == 3))
+            if (!(printShow == 0 || printShow == 1 || printShow == 2 || printShow == 3))
 
             {
                 col = "  b.carmodel ";

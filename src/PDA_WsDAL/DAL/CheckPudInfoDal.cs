@@ -75,8 +75,7 @@ namespace PDA_WsDAL.DAL
             SqlParameter[] parameter = new SqlParameter[] { 
                   Param("@packboxno", packboxno),
                   Param("@depid", depid)};
-            DataTable ds = sqldb.ExecuteQuery(sql, parameter);
-            return ds;
+            return sqldb.ExecuteQuery(sql, parameter);
         }
 
         /// <summary>
@@ -234,36 +233,36 @@ namespace PDA_WsDAL.DAL
         /// <returns></returns>
         public bool InputMoney(int sendboxserial, bool Isunitesendboxserial)
         {
-            string sql2 = "";
+            string boxSql = "";
             // For a merged shipment the rows are matched on the merge serial, and only the first
             // row's transport serial is used.
             if (Isunitesendboxserial == false)
             {
-                sql2 = @" SELECT  sendboxserial ,transerial,unitesendboxserial  FROM dbo.send_sendbox  where sendboxserial=@serial ";
+                boxSql = @" SELECT  sendboxserial ,transerial,unitesendboxserial  FROM dbo.send_sendbox  where sendboxserial=@serial ";
             }
             else
             {
-                sql2 = @" SELECT  sendboxserial ,transerial,unitesendboxserial  FROM dbo.send_sendbox where unitesendboxserial=@serial ";
+                boxSql = @" SELECT  sendboxserial ,transerial,unitesendboxserial  FROM dbo.send_sendbox where unitesendboxserial=@serial ";
             }
-            SqlParameter[] parameters2 = new SqlParameter[] { 
+            SqlParameter[] boxParameters = new SqlParameter[] { 
                                 new SqlParameter("@serial",sendboxserial )};
-            DataSet ds2 = sqldb.Query(sql2, parameters2);
+            DataSet boxDs = sqldb.Query(boxSql, boxParameters);
             // No matching row leaves 0, which normally matches no transport record, so the result
             // is false.
             int transerial = 0;
-            if (ds2.Tables[0].Rows.Count > 0)
+            if (boxDs.Tables[0].Rows.Count > 0)
             {
-                transerial = int.Parse(ds2.Tables[0].Rows[0]["transerial"].ToString());
+                transerial = int.Parse(boxDs.Tables[0].Rows[0]["transerial"].ToString());
             }
-            string sql3 = @" SELECT transerial,batchprint  FROM dbo.send_transportinfo
+            string transportSql = @" SELECT transerial,batchprint  FROM dbo.send_transportinfo
             WHERE transerial = @transerial   ";
-            SqlParameter[] parameters3 = new SqlParameter[] { 
+            SqlParameter[] transportParameters = new SqlParameter[] { 
                         new SqlParameter("@transerial",transerial )};
-            DataSet ds3 = sqldb.Query(sql3, parameters3);
+            DataSet transportDs = sqldb.Query(transportSql, transportParameters);
 
             // True only when a transport record exists and its batchprint parses as true; a
             // non-boolean value throws.
-            return ds3.Tables[0].Rows.Count > 0 && bool.Parse(ds3.Tables[0].Rows[0]["batchprint"].ToString());
+            return transportDs.Tables[0].Rows.Count > 0 && bool.Parse(transportDs.Tables[0].Rows[0]["batchprint"].ToString());
         }
         #endregion
     }

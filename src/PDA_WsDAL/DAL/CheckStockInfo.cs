@@ -246,7 +246,7 @@ namespace PDA_WsDAL.DAL
                 sqldb.ExecuteNonQuery(sql, paras);
                 return "1";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw ;
             }
@@ -281,7 +281,7 @@ namespace PDA_WsDAL.DAL
                 sqldb.ExecuteNonQuery(sql, paras);
                 return "1";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }

@@ -56,8 +56,7 @@ namespace PDA_WsDAL.DAL
                 new SqlParameter("@depid", depid ?? "")
             };
 
-            DataTable query = sqldb.ExecuteQuery(sql, paras);
-            return query;
+            return sqldb.ExecuteQuery(sql, paras);
         }
 
         /// <summary>
@@ -103,16 +102,16 @@ namespace PDA_WsDAL.DAL
         /// <returns></returns>
         public DataSet GetCheckWareHouse(string palmno,string sifttype)
         {
-            string iftTask = "";
+            string checktypeWhere = "";
             switch (sifttype)
             {
                 case "0":
                     break;
                 case "1":
-                    iftTask = "  AND checktype=0";
+                    checktypeWhere = "  AND checktype=0";
                     break;
                 case "2":
-                    iftTask = "  AND checktype=1";
+                    checktypeWhere = "  AND checktype=1";
                     break;
             }
 
@@ -120,7 +119,7 @@ namespace PDA_WsDAL.DAL
                 CASE WHEN fitstatus = 0 THEN '未' WHEN fitstatus = 1 THEN '有' WHEN fitstatus = 2 THEN '无' END AS cfitstatus, 
                 wareremark, waremaxcount
                 FROM      sub_palmcheckwarehouse
-                WHERE   (palmno = @palmno) AND (status = '1')" + iftTask;
+                WHERE   (palmno = @palmno) AND (status = '1')" + checktypeWhere;
 
 
             SqlParameter[] paras = new SqlParameter[] { 

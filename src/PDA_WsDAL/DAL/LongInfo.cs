@@ -143,8 +143,8 @@ namespace PDA_WsDAL.DAL
             DataSet ds = sqldb.Query(SqlStr, mysqlParams);
             if (ds.Tables[0].Rows.Count != 0)
             {
-                string pasd = ds.Tables[0].Rows[0][1].ToString();
-                if (pasd.ToUpper() == GetDbPassword(PassWord).ToUpper())
+                string storedPassword = ds.Tables[0].Rows[0][1].ToString();
+                if (storedPassword.ToUpper() == GetDbPassword(PassWord).ToUpper())
                 { return true; }
                 return false;
 

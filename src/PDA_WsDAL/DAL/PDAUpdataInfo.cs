@@ -12,8 +12,7 @@ namespace PDA_WsDAL.DAL
        {
            string ver = ConfigurationSettings.AppSettings["PdaVer"];
            string url = ConfigurationSettings.AppSettings["Url"];
-           string[] str =new string[] {ver,url};
-           return str;
+           return new string[] {ver,url};
        }
     }
 }

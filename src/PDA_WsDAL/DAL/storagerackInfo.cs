@@ -43,14 +43,14 @@ namespace PDA_WsDAL.DAL
             {
                 topPutAway = "200";
             }
-            string tj = "";
+            string condition = "";
             if (!string.IsNullOrEmpty(warehouse))
             {
-                tj = tj + " and a.warehouse=@warehouse ";
+                condition = condition + " and a.warehouse=@warehouse ";
             }
             if (!string.IsNullOrEmpty(insertype))
             {
-                tj = tj + " and a.insertype=@insertype ";
+                condition = condition + " and a.insertype=@insertype ";
             }
             string SqlStr = " SELECT DISTINCT TOP " + topPutAway
                     + "                                            c.pictures as imgCount,"
@@ -111,7 +111,7 @@ namespace PDA_WsDAL.DAL
                     + "                                                         FROM   pub_sysconfig"
                     + "                                                         WHERE  ( paracode = 'sellprintshow' )"
                     + "                                                       ) AS f"
-                    + "                                    WHERE   ( a.palmno = @palmno ) " + tj
+                    + "                                    WHERE   ( a.palmno = @palmno ) " + condition
                     + "                                    ORDER BY a.pdaSJOrder ,"
                     + "                                            a.warehouse ,"
                     + "                                            a.fittingscoding;";

@@ -61,8 +61,8 @@ namespace PELVALIO.WCF.Model.Dal
         /// <returns>次品图片地址</returns>
         public List<string> GetDefectiveGoodsImage(int defectiveGoodsDetailID)
         {
-            string viwcc = " SELECT fileID FROM dbo.ware_defectiveGoodsImage where defectiveGoodsDetailID= " + defectiveGoodsDetailID + " ";
-            List<string> imgLst = db.ExecuteQuery<int>(viwcc).Select(f => {
+            string sql = " SELECT fileID FROM dbo.ware_defectiveGoodsImage where defectiveGoodsDetailID= " + defectiveGoodsDetailID + " ";
+            List<string> imgLst = db.ExecuteQuery<int>(sql).Select(f => {
                 if (!isImgExists(f))
                     return imgFileUrl + GetImgBitByIndex(f);
                 return imgFileUrl + imgRootPath + f + ".png";
@@ -74,14 +74,14 @@ namespace PELVALIO.WCF.Model.Dal
         {
             // The cache directory is created on first use so that later saves into it find it
             // present.
-            String barFilePath = AppDomain.CurrentDomain.BaseDirectory + "/FitImage/";
-            bool exists = System.IO.Directory.Exists(barFilePath);
+            String imgPath = AppDomain.CurrentDomain.BaseDirectory + "/FitImage/";
+            bool exists = System.IO.Directory.Exists(imgPath);
             if (!exists)
             {
-                System.IO.Directory.CreateDirectory(barFilePath);
+                System.IO.Directory.CreateDirectory(imgPath);
             }
-            barFilePath += picid + ".png";
-            return File.Exists(barFilePath);
+            imgPath += picid + ".png";
+            return File.Exists(imgPath);
         }
 
         /// <summary>
@@ -93,11 +93,11 @@ namespace PELVALIO.WCF.Model.Dal
         {
             // A missing file id yields no row, so null is returned and the method falls through to
             // return an empty string.
-            fitImageModel imgConten = db.ExecuteQuery<fitImageModel>("EXEC dbo.upFile_DownloadFile @FileId = " + fitImgIndex + " ").FirstOrDefault();
-            if (imgConten != null)
+            fitImageModel imgContent = db.ExecuteQuery<fitImageModel>("EXEC dbo.upFile_DownloadFile @FileId = " + fitImgIndex + " ").FirstOrDefault();
+            if (imgContent != null)
             {
                 String imgName = imgRootPath + fitImgIndex.ToString() + ".png";
-                using (MemoryStream ms = new System.IO.MemoryStream(imgConten.FileContent))
+                using (MemoryStream ms = new System.IO.MemoryStream(imgContent.FileContent))
                 using (System.Drawing.Bitmap bmpSource = new System.Drawing.Bitmap(ms))
                 {
                     // When no imgFilePath is configured, the image is saved under the
@@ -117,34 +117,33 @@ namespace PELVALIO.WCF.Model.Dal
             return "";
         }
 
-        public Bitmap CompressImage(System.Drawing.Bitmap iSource, int dHeight, int dWidth, int flag)
+        public Bitmap CompressImage(System.Drawing.Bitmap iSource, int dHeight, int dWidth, int quality)
         {
-            System.Drawing.Imaging.ImageFormat tFormat = iSource.RawFormat;
             int sW = 0, sH = 0;
             // 按比例缩放 
-            System.Drawing.Size tem_size = new System.Drawing.Size(iSource.Width, iSource.Height);
+            System.Drawing.Size sourceSize = new System.Drawing.Size(iSource.Width, iSource.Height);
             // A source that fits within both bounds keeps its own size and is never enlarged.
-            if ((tem_size.Height > dHeight) || (tem_size.Width > dWidth))
+            if ((sourceSize.Height > dHeight) || (sourceSize.Width > dWidth))
             {
                 // Aspect ratios are compared by cross-multiplying, with no division. Example: an
                 // 800x600 source into a 200x100 box gives 800*100 = 80000 against 600*200 =
                 // 120000, so height is the binding side: sH = 100 and sW = 800*100/600 = 133 after
                 // integer division.
-                if ((tem_size.Width * dHeight) > (tem_size.Height * dWidth))
+                if ((sourceSize.Width * dHeight) > (sourceSize.Height * dWidth))
                 {
                     sW = dWidth;
-                    sH = (dWidth * tem_size.Height) / tem_size.Width;
+                    sH = (dWidth * sourceSize.Height) / sourceSize.Width;
                 }
                 else
                 {
                     sH = dHeight;
-                    sW = (tem_size.Width * dHeight) / tem_size.Height;
+                    sW = (sourceSize.Width * dHeight) / sourceSize.Height;
                 }
             }
             else
             {
-                sW = tem_size.Width;
-                sH = tem_size.Height;
+                sW = sourceSize.Width;
+                sH = sourceSize.Height;
             }
 
             // The returned bitmap is always dWidth x dHeight whatever the source size. Any area
@@ -162,8 +161,7 @@ namespace PELVALIO.WCF.Model.Dal
 
             System.Drawing.Imaging.EncoderParameters ep = new System.Drawing.Imaging.EncoderParameters();
             long[] qy = new long[1];
-            // flag is passed as the encoder quality value.
-            qy[0] = flag;
+            qy[0] = quality;
             System.Drawing.Imaging.EncoderParameter eParam = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, qy);
             ep.Param[0] = eParam;
 

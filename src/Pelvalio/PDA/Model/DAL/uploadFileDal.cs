@@ -24,8 +24,7 @@ namespace Pelvalio.PDA.Model.DAL
         public int uploadFileToFit(byte[] FileContent, string fittingscoding, string fileName, string FileExtName, int FileSize, string loginid)
         {
             fileName = fileName.Replace("/", "-");
-            var returnInt=db.upFile_UploadFileToFit(fittingscoding, fileName, FileExtName, "03", "remark:手机拍照上传", FileSize, (Binary)FileContent, loginid, 0);
-          return returnInt;
+            return db.upFile_UploadFileToFit(fittingscoding, fileName, FileExtName, "03", "remark:手机拍照上传", FileSize, FileContent, loginid, 0);
         }
 
         /// <summary>
@@ -34,7 +33,7 @@ namespace Pelvalio.PDA.Model.DAL
         /// <returns>文件ID</returns>
         public int uploadFile(byte[] FileContent, string fileName, string FileExtName, int FileSize, string loginid)
         {
-            var returnResult =  db.upFile_UploadFile(fileName, FileExtName, "03", "remark:手机拍照上传-文件",FileSize,(Binary)FileContent,loginid,0);
+            var returnResult =  db.upFile_UploadFile(fileName, FileExtName, "03", "remark:手机拍照上传-文件",FileSize,FileContent,loginid,0);
             return returnResult.FirstOrDefault().FileId;
         }
     }

@@ -310,15 +310,15 @@ namespace PDA_WsDAL.DAL
         public DataTable GetTakeBillandStockBillno(string palmno, int OrderType)
         {
 
-            string sql = "";
+            string ordersql = "";
             // Types other than 1 and 2 add no ORDER BY, so row order is undefined.
             switch (OrderType)
             {
                 case 1:
-                    sql = "  ORDER  BY a.ergentint ,a.allocation  ";
+                    ordersql = "  ORDER  BY a.ergentint ,a.allocation  ";
                     break;
                 case 2:
-                    sql = "  ORDER BY  a.inserttime ";
+                    ordersql = "  ORDER BY  a.inserttime ";
                     break;
             }
 
@@ -355,7 +355,7 @@ namespace PDA_WsDAL.DAL
 				                    ergentint ,
 				                    allocation
 		                    ) a
-		                    LEFT JOIN dbo.sale_sellbill b ON a.billno = b.billno " + sql;
+		                    LEFT JOIN dbo.sale_sellbill b ON a.billno = b.billno " + ordersql;
 
             SqlParameter[] parameters = new SqlParameter[] { 
                 Param("@palmno", palmno)};

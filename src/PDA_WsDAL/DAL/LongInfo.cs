@@ -200,7 +200,7 @@ namespace PDA_WsDAL.DAL
             //md5加密
             MD5CryptoServiceProvider md5CSP = new MD5CryptoServiceProvider();
             UTF8Encoding UTF8 = new UTF8Encoding();
-            return ConvertBytetoBCD(md5CSP.ComputeHash(UTF8.GetBytes(password)));
+            return ConvertBytetoHex(md5CSP.ComputeHash(UTF8.GetBytes(password)));
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace PDA_WsDAL.DAL
         /// </summary>
         /// <param name="bytes"></param>
         /// <returns></returns>
-        private string ConvertBytetoBCD(byte[] bytes)
+        private string ConvertBytetoHex(byte[] bytes)
         {
             char[] buf = new char[bytes.Length * 2];
 

@@ -109,7 +109,7 @@ namespace PDA_WsDAL.DAL
         }
         #endregion
 
-        #region 得到盘点任明
+        #region 得到盘点任务
 
         /// <summary>
         /// 盘点任务

@@ -1,11 +1,11 @@
 namespace PrivaLia
 {
+    /// <summary>
+    /// Line item for a dispatch box, grouping a part with its customer, delivery location and
+    /// box.
+    /// </summary>
     public class BHYWData
     {
-        /// <summary>
-        /// Line item for a dispatch box, grouping a part with its customer, delivery location and
-        /// box.
-        /// </summary>
         public string descript { set; get; }
         public string accname { set; get; }
         public string deliverylocation { set; get; }

@@ -2,12 +2,10 @@ namespace PrivaLia
 {
     /// <summary>
     /// 打印页面参数
+    /// Parameters for the print page; every field is a string, including accid.
     /// </summary>
     public class PDAPrintDataEntity
     {
-        /// <summary>
-        /// Parameters for the print page; every field is a string, including accid.
-        /// </summary>
         public string customerId { get; set; }
         public string depId { get; set; }
         /// <summary>

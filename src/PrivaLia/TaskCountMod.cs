@@ -2,13 +2,10 @@ namespace PrivaLia
 {
     /// <summary>
     /// Task counters for the menu badges; new* holds new tasks and the matching plain name holds
-    /// the total.
+    /// the total. All counts are strings, so an empty value is not zero until parsed.
     /// </summary>
     public class TaskCountMod
     {
-        /// <summary>
-        /// All counts are strings, so an empty value is not zero until parsed.
-        /// </summary>
         public string newddcount { get; set; }
         public string newpdcount { get; set; }
         public string newstockcount { get; set; }

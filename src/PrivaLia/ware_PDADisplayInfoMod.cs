@@ -2,12 +2,10 @@ namespace PrivaLia
 {
     /// <summary>
     /// 查询PDA功能里显示需要显示信息
+    /// One display setting row; all values are strings.
     /// </summary>
     public class ware_PDADisplayInfoMod
     {
-        /// <summary>
-        /// One display setting row; all values are strings.
-        /// </summary>
         public string DisplayType { get; set; }
         public string InfoCode { get; set; }
         public string InfoName { get; set; }

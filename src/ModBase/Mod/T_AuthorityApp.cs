@@ -2,13 +2,11 @@ namespace ModBase.Mod
 {
     /// <summary>
     /// T_AuthorityApp:实体类(属性说明自动提取数据库字段的描述信息)
+    /// One menu entry a user is allowed to see on the device.
     /// </summary>
     public class T_AuthorityApp
     {
         #region Model
-        /// <summary>
-        /// One menu entry a user is allowed to see on the device.
-        /// </summary>
         public int AuthorityId { get; set; }
         public string AppMenuName { get; set; }
         /// <summary>

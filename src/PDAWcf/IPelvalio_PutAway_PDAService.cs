@@ -10,12 +10,11 @@ using System.ServiceModel.Channels;
 namespace PDAWcf
 {
     /// <summary>
-    /// This is the put-away contract. Its operations are GET calls that return JSON, like the main
-    /// PDA service, so every argument is a query-string value.
-    /// These operations are WebGet with JSON responses, so each parameter is a query-string key of
-    /// the same name. The second key of GetPutStorageRackData is spelled longinID, and clients must
-    /// send it that way. Every count and serial here is typed string, so binding accepts any text,
-    /// and an omitted key arrives as null.
+    /// This is the put-away contract. Its operations are WebGet with JSON responses, like the main
+    /// PDA service, so each parameter is a query-string key of the same name. The second key of
+    /// GetPutStorageRackData is spelled longinID, and clients must send it that way. Every count
+    /// and serial here is typed string, so binding accepts any text, and an omitted key arrives as
+    /// null.
     /// </summary>
     [ServiceContract]
     public interface IPelvalio_PutAway_PDAService
